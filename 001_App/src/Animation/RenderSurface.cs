@@ -1,0 +1,73 @@
+using OpenTK.Graphics.OpenGL;
+
+using Animation;
+using App.Geometry;
+using Engine.Resources;
+using PELRIVIK.Core;
+using System.Drawing;
+
+namespace Animation {
+    /// <summary>
+    /// Base off-screen target whose framebuffer binds a colour texture and a depth texture.
+    /// </summary>
+    public class RenderSurface : AnimationSettings {
+
+		protected int width;
+
+		protected int height;
+
+		protected FramebufferHandle framebuffer;
+
+		protected Texture2 colorTexture;
+
+		protected Texture2 depthTexture;
+
+		protected bool dirty;
+
+		public int Width { get { return width; } set { width = value; } }
+
+		public int Height { get { return height; } set { height = value; } }
+
+		protected RenderSurface(string Name = "Surface") : base(Name) { }
+
+		public RenderSurface(int Width, int Height, string Name = "Surface")
+			: base(Name) {
+			ClearColor = Color.Black;
+			// GL attributes are pushed before setup and popped afterwards, so the caller's state
+			// survives.
+			SharedResources.ImageSet.PushAttributes();
+			
+			width = Width;
+			height = Height;
+			colorTexture = new Texture2(width, height, 1, Mipmapping.Linear, false, false);
+			depthTexture = Texture2.hka(width, height);
+			framebuffer = SharedResources.Materials.CreateFramebuffer(colorTexture.ID, depthTexture.ID, width, height, true, true, false, 1);
+			SharedResources.ImageSet.PopAttributes();
+		}
+
+		public override void __n912bdbc9b7dca7dc69def481() {
+		}
+
+		public override bool __n5dc30ebcd1d7cbada404e261(Canvas canvas, double time) {
+			bool result = base.__n5dc30ebcd1d7cbada404e261(canvas, time);
+			// A size change rebuilds the framebuffer on the next render. The rebuilt one has no
+			// depth attachment (-1).
+			if (framebuffer.iwo != width | framebuffer.iwp != height) {
+				SharedResources.Materials.__n6cb7a52a659defe66cd94939(framebuffer);
+
+				colorTexture.SetSize2D(width, height);
+				framebuffer = SharedResources.Materials.CreateFramebuffer(colorTexture.ID, -1, width, height, false, true, false, 1);
+
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Identity mapping: points pass through unchanged.
+		/// </summary>
+		public override Vector3 __n3aed1cdf9c3898801eb89693(Vector3 point)
+			{ return point; }
+
+	}
+
+}

@@ -1,0 +1,29 @@
+namespace App.Geometry
+{
+	internal class ProjectionSettings
+	{
+		private Matrix4 baseMatrix;
+
+		private Matrix4 projection;
+
+		public int[] Viewport = new int[4];
+
+		/// <summary>
+		/// Matrices and viewport are read once here, so later scene changes are not reflected.
+		/// </summary>
+		public ProjectionSettings()
+		{
+			this.baseMatrix = SharedResources.Scene.__nccd53e2e776abfa168da9070();
+			this.projection = SharedResources.Scene.GetModelViewMatrix();
+			this.Viewport = SharedResources.Primitives.GetViewport();
+		}
+
+		public Matrix4 Projection
+		{
+			get
+			{
+				return this.projection;
+			}
+		}
+	}
+}

@@ -1,0 +1,143 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using System.Xml;
+
+using Animation;
+using Engine.Resources;
+using App.Geometry;
+using tangible;
+using tangible.Melvivio;
+using tangible.Melvivio.Scene;
+
+namespace Encoding {
+	internal partial class SolFile {
+
+		internal const string Extension = ".sol";
+
+		private const string Magic = "SOL";
+
+		private static readonly Version FormatVersion;
+
+		static SolFile() {
+			string v = "1.0.0.1";
+			FormatVersion = new Version(v);
+		}
+
+		internal static void Save(string path, cp models) {
+			using (FileStream file = new FileStream(path, FileMode.Create, FileAccess.Write)) {
+				using (GZipStream zip = new GZipStream(file, CompressionMode.Compress)) {
+					BinaryWriter writer = new BinaryWriter(zip);
+
+					// Layout: "SOL", four version bytes, the bdh string, then per Model an XML
+					// string, optionally followed by mesh data.
+					writer.Write(System.Text.Encoding.ASCII.GetBytes(Magic), 0, 3);
+					// Each version part is stored in one byte, so parts must be 0–255.
+					writer.Write(new byte[] { (byte)FormatVersion.Major, (byte)FormatVersion.Minor, (byte)FormatVersion.Build, (byte)FormatVersion.Revision }, 0, 4);
+					writer.Write(bdh());
+
+					foreach (object item in models) {
+						Model model = item as Model;
+						if (model != null) {
+							writer.Write(bdg(model));
+							if (model.atp.Count > 0) model.atp[0].Save(writer, false);
+						}
+					}
+
+				}
+			}
+		}
+
+		/// <summary>
+		/// Appends to models and never clears them.
+		/// </summary>
+		internal static void Load(string path, cp models) {
+			using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read)) {
+				using (GZipStream zip = new GZipStream(file, CompressionMode.Decompress)) {
+					BinaryReader reader;
+
+					try {
+					reader = new BinaryReader(zip);
+
+					byte[] magic = new byte[3];
+					reader.Read(magic, 0, magic.Length);
+					if (System.Text.Encoding.ASCII.GetString(magic) != Magic)
+						throw (new Exception("Wrong File!"));
+
+					byte[] versionBytes = new byte[4];
+					reader.Read(versionBytes, 0, versionBytes.Length);
+					Version v = new Version(versionBytes[0], versionBytes[1], versionBytes[2], versionBytes[3]);
+					// Only newer versions are rejected.
+					if (v > FormatVersion)
+						throw (new Exception("Unknown File Version!"));
+
+					bdi(reader.ReadString());
+
+					// This ends only through an exception. End of stream is the normal exit. Any
+					// other error is also swallowed, which keeps models added so far.
+					while (true) {
+						string xml = reader.ReadString();
+						XmlDocument doc = new XmlDocument();
+						// No external entities or DTDs are resolved.
+						doc.XmlResolver = null;
+						doc.LoadXml(xml);
+
+						Model model = null;
+						if (doc.SelectSingleNode("//reference") != null) {
+							string reference = doc.SelectSingleNode("//reference").InnerText;
+							foreach (SceneNode surface in models) {
+								if (surface.Reference == reference) {
+									model = new Model(surface, true);
+									break;
+								}
+							}
+						}
+						else model = new Model();
+
+						model.Name = doc.SelectSingleNode("//name").InnerText;
+						model.Properties = ModelProperties.LoadFromXmlNode(doc.SelectSingleNode("//ModelProperties"));
+						model.Reference = doc.SelectSingleNode("//id").InnerText;
+
+						Vector3 position = new Vector3(0d);
+						position.LoadXml(doc.SelectSingleNode("//position") as XmlElement);
+						model.Coordinates = PELRIVIK.Core.Coordinates.Create(position);
+
+						yd geometry;
+						// Mesh bytes are read only when the model has no geometry yet.
+						if (model.atr.Count == 0) {
+							geometry = model.aua(model.Name);
+							(geometry as ObjGeometry).ReadStream(reader);
+							model.aqt(); }
+						else geometry = model.atr[0];
+
+						Pose pose = new Pose();
+						pose.RotateFirst = true;
+						pose.LoadXml(doc.SelectSingleNode("//coordinates") as XmlElement);
+						geometry.Coordinates = PELRIVIK.Core.Coordinates.Create(pose);
+						geometry.Material = model.Material;
+						models.Add(new Canvas2[] { model });
+						if (model.atq.Count == 0)
+							model.__n1b258f04b6e46508d706398d(new Canvas(null, Matrix4.jim(), null) { Viewport = new adw(0, 0, 0, 0) });
+						else {
+							// Source scale is forced to 1 for this call and restored after it.
+							Vector3 scale = model.atq[0].SourceEntity.Scale; model.atq[0].SourceEntity.Scale = new Vector3(1d);
+							model.__n1b258f04b6e46508d706398d(new Canvas(null, Matrix4.jim(), null) { Viewport = new adw(0, 0, 0, 0) });
+							model.atq[0].SourceEntity.Scale = scale; }
+						// Invariant culture keeps '.' as the decimal separator. One value sets a
+						// uniform scale.
+						geometry.Scale = new Vector3(Double.Parse(doc.SelectSingleNode("//scale").InnerText, System.Globalization.CultureInfo.InvariantCulture));
+						geometry.haw();
+						model.auq();
+						model.arc();
+					}
+
+					} catch (EndOfStreamException) {
+					} catch (Exception) { }
+				}
+			}
+		}
+
+	}
+
+}

@@ -1,0 +1,64 @@
+namespace Input3 {
+    public delegate void PointerButtonHandler(
+                    InputSource                     Source,
+                    App.Geometry.PointerInfo        Pointer,
+                    App.Geometry.Button             Button);
+
+    public delegate void PointerHandler(
+                                InputSource             Source,
+                                App.Geometry.PointerInfo Pointer);
+
+    /// <summary>
+    /// This has the same signature as SourceNotifier, yet the two delegate types do not convert to
+    /// each other.
+    /// </summary>
+    public delegate void SourceHandler(InputSource Source);
+
+    public delegate void SourceNotifier(InputSource Source);
+
+    /// <summary>
+    /// Values are implicit, from 0 to 18, so inserting a member renumbers every key after it.
+    /// </summary>
+    public enum KeyCode : int
+    {
+        Key0 = 0,
+        Key1,
+        Key2,
+        Key3,
+        Key4,
+        Key5,
+        Key6,
+        Key7,
+        Key8,
+        Key9,
+        Key10,
+        Key11,
+        Key12,
+        Key13,
+        Key14,
+        Key15,
+        Key16,
+        Key17,
+        Key18
+    }
+    public enum GestureKind : int
+    {
+        Gesture0 = 0,
+        Gesture1,
+        Gesture2,
+        Gesture3,
+        Gesture4,
+        Gesture5,
+        Gesture6,
+        Gesture7
+    }
+    /// <summary>
+    /// There are three implicit values, 0 to 2, and the default is Phase0.
+    /// </summary>
+    public enum PhaseKind : int
+    {
+        Phase0 = 0,
+        Phase1,
+        Phase2
+    }
+}
