@@ -40,20 +40,20 @@ namespace Animation {
 			width = Width;
 			height = Height;
 			colorTexture = new Texture2(width, height, 1, Mipmapping.Linear, false, false);
-			depthTexture = Texture2.hka(width, height);
+			depthTexture = new Texture2(width, height, true, true);
 			framebuffer = SharedResources.Materials.CreateFramebuffer(colorTexture.ID, depthTexture.ID, width, height, true, true, false, 1);
 			SharedResources.ImageSet.PopAttributes();
 		}
 
-		public override void __n912bdbc9b7dca7dc69def481() {
+		public override void ClearTarget() {
 		}
 
-		public override bool __n5dc30ebcd1d7cbada404e261(Canvas canvas, double time) {
-			bool result = base.__n5dc30ebcd1d7cbada404e261(canvas, time);
+		public override bool Animate(Canvas canvas, double time) {
+			bool result = base.Animate(canvas, time);
 			// A size change rebuilds the framebuffer on the next render. The rebuilt one has no
 			// depth attachment (-1).
-			if (framebuffer.iwo != width | framebuffer.iwp != height) {
-				SharedResources.Materials.__n6cb7a52a659defe66cd94939(framebuffer);
+			if (framebuffer.Width != width | framebuffer.Height != height) {
+				SharedResources.Materials.DeleteFramebuffer(framebuffer);
 
 				colorTexture.SetSize2D(width, height);
 				framebuffer = SharedResources.Materials.CreateFramebuffer(colorTexture.ID, -1, width, height, false, true, false, 1);
@@ -65,7 +65,7 @@ namespace Animation {
 		/// <summary>
 		/// Identity mapping: points pass through unchanged.
 		/// </summary>
-		public override Vector3 __n3aed1cdf9c3898801eb89693(Vector3 point)
+		public override Vector3 TransformPoint(Vector3 point)
 			{ return point; }
 
 	}

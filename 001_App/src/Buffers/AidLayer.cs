@@ -1,3 +1,4 @@
+using App.Geometry;
 using Graphics;
 
 namespace Buffers
@@ -29,21 +30,21 @@ namespace Buffers
             // Pieces go row by row: 0-2 top, 3-5 middle, 6-8 bottom. dup and duq are the left and
             // right widths, dun and duo the top and bottom heights. With x=0, w=100 and both side
             // margins 10, the columns start at 0, 10 and 90, with widths 10, 80 and 10.
-            efo(0, x, y, margin.dup, margin.dun);
-            efo(1, x + margin.dup, y, w - margin.dup - margin.duq, margin.dun);
-            efo(2, x + w - margin.duq, y, margin.duq, margin.dun);
-            efo(3, x, y + margin.dun, margin.dup, h - margin.dun - margin.duo);
-            efo(4, x + margin.dup, y + margin.dun, w - margin.dup - margin.duq, h - margin.dun - margin.duo);
-            efo(5, x + w - margin.duq, y + margin.dun, margin.duq, h - margin.dun - margin.duo - 1);
-            efo(6, x, y + h - margin.duo, margin.dup, margin.duo);
-            efo(7, x + margin.dup, y + h - margin.duo, w - margin.dup - margin.duq, margin.duo);
-            efo(8, x + w - margin.duq, y + h - margin.duo, margin.duq, margin.duo);
+            SetPiece(0, x, y, margin.Left, margin.Top);
+            SetPiece(1, x + margin.Left, y, w - margin.Left - margin.Right, margin.Top);
+            SetPiece(2, x + w - margin.Right, y, margin.Right, margin.Top);
+            SetPiece(3, x, y + margin.Top, margin.Left, h - margin.Top - margin.Bottom);
+            SetPiece(4, x + margin.Left, y + margin.Top, w - margin.Left - margin.Right, h - margin.Top - margin.Bottom);
+            SetPiece(5, x + w - margin.Right, y + margin.Top, margin.Right, h - margin.Top - margin.Bottom - 1);
+            SetPiece(6, x, y + h - margin.Bottom, margin.Left, margin.Bottom);
+            SetPiece(7, x + margin.Left, y + h - margin.Bottom, w - margin.Left - margin.Right, margin.Bottom);
+            SetPiece(8, x + w - margin.Right, y + h - margin.Bottom, margin.Right, margin.Bottom);
             // Scaling happens only after slicing, so the pieces use the unscaled margins. The cast
             // truncates, so 5 * 1.5 gives 7.
-            margin.dup = (int)(margin.dup * scale);
-            margin.duq = (int)(margin.duq * scale);
-            margin.dun = (int)(margin.dun * scale);
-            margin.duo = (int)(margin.duo * scale);
+            margin.Left = (int)(margin.Left * scale);
+            margin.Right = (int)(margin.Right * scale);
+            margin.Top = (int)(margin.Top * scale);
+            margin.Bottom = (int)(margin.Bottom * scale);
             width = w;
             height = h;
         }

@@ -9,7 +9,7 @@ namespace Editor
 	/// </summary>
 	internal class CustomShapeAdapter : Shapes.CustomShape
 	{
-		internal CustomShapeAdapter(RenderBuffer CustomRenderBuffer, CoordinatePrimitive2 CoordinatePrimitive) : base(CustomRenderBuffer, CoordinatePrimitive, (RenderMode)null, Switch.On)
+		internal CustomShapeAdapter(RenderBuffer CustomRenderBuffer, CoordinatePrimitive2 CoordinatePrimitive) : base(CustomRenderBuffer, CoordinatePrimitive, (Primitives.RenderMode)null, Switch.On)
 		{
 		}
 	}

@@ -413,7 +413,7 @@ namespace Editor
 				// Buttons
 				string[] captions = new string[] { Localization.Strings.Move, Localization.Strings.Size, Localization.Strings.RotateX, Localization.Strings.RotateY, Localization.Strings.RotateZ };
 				// Icon names are indexed in step with captions and the Tag value.
-				string[] icons = new string[] { "Move", "Scale", "RotateX", "RotateZ", "RotateY" };
+				string[] icons = new string[] { "Move", "Scale", "RotateX", "RotateY", "RotateZ" };
 				Input3.ToggleButton btn;
 				for (int i = 0; i < 5; i++)
 				{
@@ -462,6 +462,8 @@ namespace Editor
 			modeButtons.ForEach((x) => x.PointerClick += OnModeButtonClick);
 			removeButton.PointerClick += OnRemoveButtonClick;
 			sliceView.PointerClick += OnSliceViewClick;
+			InputContext.Mouse.Moved += OnMouseMoved;
+			InputContext.Mouse.WheelMoved += Zoom;
 			((OpenTK.NativeWindow)(Encoding.AppState.Window as OpenTK.GameWindow)).Resize += OnWindowResize;
 		}
 
@@ -473,6 +475,8 @@ namespace Editor
 			viewCube.PointerClick -= OnViewCubeClick;
 			modeButtons.ForEach((x) => x.PointerClick -= OnModeButtonClick);
 			sliceView.PointerClick -= OnSliceViewClick;
+			InputContext.Mouse.Moved -= OnMouseMoved;
+			InputContext.Mouse.WheelMoved -= Zoom;
 			((OpenTK.NativeWindow)(Encoding.AppState.Window as OpenTK.GameWindow)).Resize -= OnWindowResize;
 		}
 
@@ -859,7 +863,7 @@ namespace Editor
 					bool tmp = modelsGroup.Visible;
 					modelsGroup.Visible = true;
 					slicingPlane.Coordinates.Position.Z = z;
-					sliceSurface.SetDepth(z);
+					sliceSurface.SetCutHeight(z);
 					slicingPlane.Visible = true;
 					if (render) this.sliceSurface.Render(RenderHost);
 					modelsGroup.Visible = tmp;
@@ -971,7 +975,7 @@ namespace Editor
 			// nothing loaded.
 			if (a == null)
 			{
-				files = Dialogs.FileDialogs.OpenFiles(Encoding.ModelDefaults.ModelFileFilters, true);
+				files = Dialogs.FileDialogHelper.ShowOpenFilesDialog(Encoding.ModelDefaults.ModelFileFilters, true);
 			}
 			else
 			{
@@ -1209,7 +1213,7 @@ namespace Editor
 				// models.
 				var fileName = (modelsGroup.Count > 0) ? modelsGroup[0].Name : "job";
 
-				string file_path = Dialogs.FileDialogs.SaveFile(fileName + ".t3d", new string[] { "*.t3d" });
+				string file_path = Dialogs.FileDialogHelper.ShowSaveFileDialog(fileName + ".t3d", new string[] { "*.t3d" });
 				if (!string.IsNullOrEmpty(file_path))
 				{
 					ExportJob job = new ExportJob();
@@ -1224,7 +1228,7 @@ namespace Editor
 					float depth = (float)(App.Geometry.Vector3.Subtract(buildSpace.TopRight, buildSpace.BottomLeft).Length * 3d);
 					// Slice data is prepared here on the calling thread, before the export thread
 					// starts.
-					job.sliceData = sliceSurface.PrepareExport(MainCanvas, view, depth, lights, new Primitives.PrimitiveBase[] { buildSpaceBox, buildPlatform });
+					job.sliceData = sliceSurface.RenderPreview(MainCanvas, view, depth, lights, new Primitives.PrimitiveBase[] { buildSpaceBox, buildPlatform });
 
 					this.exportThread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(job.Run));
 					// A background thread does not keep the process alive if the window closes

@@ -20,12 +20,12 @@ namespace Editor {
     /// Off-screen surface for slicing: a depth-only pass, a stencil-marked cross section at the cut
     /// height, and PNG preview snapshots.
     /// </summary>
-    internal class SliceSurface : RenderSurface {
+    internal class SliceRenderer : RenderSurface {
 
 		private Control colorPlane;
-		private cp modelList;
+		private NodeGroup modelList;
 
-        public SliceSurface(int Width, int Height, Control slicingColorPlane, cp models, string Name = "Surface")
+        public SliceRenderer(int Width, int Height, Control slicingColorPlane, NodeGroup models, string Name = "Surface")
             : base(Name) {
 			colorPlane = slicingColorPlane;
 			modelList = models;
@@ -36,6 +36,7 @@ namespace Editor {
 			colorTexture = new Texture2(width, height, 1, Mipmapping.Linear, false, false);
 			depthTexture = new Texture2(width, height, true, true);
 			framebuffer = SharedResources.Materials.CreateFramebuffer(colorTexture.ID, depthTexture.ID, width, height, true, true, true, tangible.Melvivio.Properties.Settings.Default.SliceMultiSample);
+			SharedResources.ImageSet.PopAttributes();
 			
 		}
 
@@ -51,13 +52,13 @@ namespace Editor {
 			}
 		}
 
-		public byte[] RenderPreview(Canvas canvas, Trajectory trajectory, float farPlane, List<akk> overlays, PrimitiveBase[] shapes) {
-			SharedResources.Materials.__n440d2e6af95393a33f0feebe(framebuffer, ClearColor);
+		public byte[] RenderPreview(Canvas canvas, Trajectory trajectory, float farPlane, List<Light> overlays, PrimitiveBase[] shapes) {
+			SharedResources.Materials.BindFramebuffer(framebuffer, ClearColor);
 			GL.ClearColor(0f, 0f, 0f, 0f);
 			SharedResources.ImageSet.Clear(true, true, false, false);
 
 			CameraNode camera = this[0] as CameraNode;
-			overlays.ForEach(delegate(akk overlay) {
+			overlays.ForEach(delegate(Light overlay) {
 					camera.Add(new Canvas2[] { overlay });
 				});
 
@@ -66,35 +67,35 @@ namespace Editor {
 
 			bool wasVisible = Visible;
 			Trajectory savedTrajectory = camera.Coordinates.Trajectory;
-			ais savedLens = camera.Lens;
+			Lens savedLens = camera.Lens;
 
 			Visible = true;
 			camera.Coordinates.Trajectory = trajectory;
 			// Temporary preview lens: 45 degrees, aspect 4/3, near 2, far farPlane. The saved
 			// lens, trajectory and visibility are restored right after rendering.
-			camera.Lens = new ais(45, (float)4 / 3, 2, farPlane);
-			canvas.lbq = true;
-			avk(canvas);
+			camera.Lens = new PerspectiveLens(45, (float)4 / 3, 2, farPlane);
+			canvas.KeepViewport = true;
+			RenderChildren(canvas);
 			camera.Lens = savedLens;
 			camera.Coordinates.Trajectory = savedTrajectory;
 			Visible = wasVisible;
 
-			overlays.ForEach(delegate(akk overlay) {
-					camera.awf(overlay);
+			overlays.ForEach(delegate(Light overlay) {
+					camera.Remove(overlay);
 				});
 
 			foreach (PrimitiveBase shape in shapes)
-				camera.awf(shape);
+				camera.Remove(shape);
 
 			SharedResources.Materials.ResolveFramebuffer(framebuffer);
 			// Four bytes per pixel for 32bpp ARGB.
-			int size = ModelDefaults.amj * ModelDefaults.amk * 4;
+			int size = ModelDefaults.SliceWidth * ModelDefaults.SliceHeight * 4;
 			byte[] pixels = new byte[size];
 			colorTexture.ReadPixels(ref pixels, false);
 			GCHandle handle = GCHandle.Alloc(pixels, GCHandleType.Pinned);
-			// At 32 bits per pixel this always comes to amj * 4, so a width of 640 gives 2560.
-			int stride = (((ModelDefaults.amj * 32 + 31) / 32) * 4);
-			Bitmap bitmap = new Bitmap(ModelDefaults.amj, ModelDefaults.amk, stride, System.Drawing.Imaging.PixelFormat.Format32bppArgb, handle.AddrOfPinnedObject());
+			// At 32 bits per pixel this always comes to SliceWidth * 4, so a width of 640 gives 2560.
+			int stride = (((ModelDefaults.SliceWidth * 32 + 31) / 32) * 4);
+			Bitmap bitmap = new Bitmap(ModelDefaults.SliceWidth, ModelDefaults.SliceHeight, stride, System.Drawing.Imaging.PixelFormat.Format32bppArgb, handle.AddrOfPinnedObject());
 			// Equivalent to a vertical flip, since OpenGL returns rows bottom-up.
 			bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
 			MemoryStream stream = new MemoryStream();
@@ -123,7 +124,7 @@ namespace Editor {
 			GL.ColorMask(false, false, false, false);
 			// Depth writes and culling are off so every front and back face is counted.
 			SetMaterialFlags(false, false);
-			avk(canvas);
+			RenderChildren(canvas);
 		}
 
 		private void RenderSlice(Canvas canvas) {
@@ -135,7 +136,7 @@ namespace Editor {
 			// Only the colour plane is drawn, so it fills just the stencil-marked area.
 			colorPlane.Visible = true;
 			modelList.Visible = false;
-			avk(canvas);
+			RenderChildren(canvas);
 			colorPlane.Visible = false;
 			modelList.Visible = true;
 			// Depth writes come back on, but culling stays off.
@@ -161,8 +162,8 @@ namespace Editor {
 			camera.Lens.ZNear = 0.001f;
 			// The extra 0.001 keeps geometry at the full build height inside the far plane.
 			camera.Lens.ZFar = (float)tangible.Melvivio.Properties.Settings.Default.BuildSpaceHeight + 0.001f;
-			canvas.lbq = true;
-			avk(canvas);
+			canvas.KeepViewport = true;
+			RenderChildren(canvas);
 			coordinates.Trajectory.Position.Z = positionZ;
 			coordinates.Trajectory.Target.Z = targetZ;
 			coordinates.Normal.Y *= -1;
@@ -174,16 +175,16 @@ namespace Editor {
 		private void SaveDepthImage() {
 			CameraNode camera = this[0] as CameraNode;
 			float depthRange = camera.Lens.ZFar - camera.Lens.ZNear;
-			float[] depth = new float[ModelDefaults.amj * ModelDefaults.amk];
-			byte[] gray = new byte[ModelDefaults.amj * ModelDefaults.amk];
-			bcy().ReadFloatPixels(ref depth);
+			float[] depth = new float[ModelDefaults.SliceWidth * ModelDefaults.SliceHeight];
+			byte[] gray = new byte[ModelDefaults.SliceWidth * ModelDefaults.SliceHeight];
+			depthTexture.ReadFloatPixels(ref depth);
 			for (int i = 0; i < depth.Length; i++)
 				gray[i] = (byte)(Math.Round(camera.Lens.ZNear) + Math.Round(depthRange * (1.0d - depth[i])));
 
 			GCHandle handle = GCHandle.Alloc(gray, GCHandleType.Pinned);
-			// The stride is amj because each pixel is one byte. GDI+ requires the stride to be a
+			// The stride is SliceWidth because each pixel is one byte. GDI+ requires the stride to be a
 			// multiple of 4.
-			using (Bitmap bitmap = new Bitmap(ModelDefaults.amj, ModelDefaults.amk, ModelDefaults.amj, System.Drawing.Imaging.PixelFormat.Format8bppIndexed, handle.AddrOfPinnedObject())) {
+			using (Bitmap bitmap = new Bitmap(ModelDefaults.SliceWidth, ModelDefaults.SliceHeight, ModelDefaults.SliceWidth, System.Drawing.Imaging.PixelFormat.Format8bppIndexed, handle.AddrOfPinnedObject())) {
 				ColorPalette palette = bitmap.Palette;
 					Color[] entries = palette.Entries;
 					// A grey palette, so each index equals its intensity.
@@ -192,7 +193,6 @@ namespace Editor {
 					}
 
 				bitmap.Palette = palette;
-				bitmap.Save("C:\\test.gif", ImageFormat.Gif);
 				handle.Free();
 
 			}
@@ -200,12 +200,50 @@ namespace Editor {
 
 
 		/// <summary>
+		/// Draws the cut at the current height into the framebuffer: the stencil pass marks where
+		/// the cut lies inside a solid, the slice pass fills those pixels with the colour plane.
+		/// </summary>
+		public override void Render(Canvas canvas) {
+			if (!Visible)
+				return;
+			SharedResources.Materials.BindFramebuffer(framebuffer, ClearColor);
+			SharedResources.ImageSet.Clear(true, true, false, true);
+			Canvas target = new Canvas(this, Matrix4.Identity(), null);
+			target.KeepViewport = true;
+			RenderStencil(target);
+			RenderSlice(target);
+			SharedResources.Materials.ResolveFramebuffer(framebuffer);
+		}
+
+		public void Render(AnimationSettings host) {
+			Render(new Canvas(host, Matrix4.Identity(), null));
+		}
+
+		public Texture2 GetRenderTarget() {
+			return colorTexture;
+		}
+
+		/// <summary>
+		/// One byte per pixel, top row first: 0 outside the cut, 255 inside, edges in between. The
+		/// cut is opaque over a clear colour of half alpha.
+		/// </summary>
+		public void ReadSlice(byte[] target) {
+			byte[] pixels = new byte[width * height * 4];
+			colorTexture.ReadPixels(ref pixels, false);
+			for (int row = 0; row < height; row++)
+				for (int column = 0; column < width; column++) {
+					int alpha = pixels[((height - 1 - row) * width + column) * 4 + 3];
+					target[row * width + column] = (byte)Math.Max(0, Math.Min(255, (alpha - ClearColor.A) * 255 / Math.Max(1, 255 - ClearColor.A)));
+				}
+		}
+
+		/// <summary>
 		/// Applies to every material of every SceneNode in modelList. Other items are skipped.
 		/// </summary>
 		private void SetMaterialFlags(bool depthAffecting, bool cullFace) {
 			foreach (object item in modelList)
 				if (item is SceneNode)
-					(item as SceneNode).atn.ForEach(delegate(MaterialDefinition material) {
+					(item as SceneNode).Materials.ForEach(delegate(MaterialDefinition material) {
 							material.DepthAffecting = depthAffecting;
 							material.CullFace = cullFace;
 						});

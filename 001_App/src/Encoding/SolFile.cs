@@ -25,7 +25,7 @@ namespace Encoding {
 			FormatVersion = new Version(v);
 		}
 
-		internal static void Save(string path, cp models) {
+		internal static void Save(string path, NodeGroup models) {
 			using (FileStream file = new FileStream(path, FileMode.Create, FileAccess.Write)) {
 				using (GZipStream zip = new GZipStream(file, CompressionMode.Compress)) {
 					BinaryWriter writer = new BinaryWriter(zip);
@@ -52,7 +52,7 @@ namespace Encoding {
 		/// <summary>
 		/// Appends to models and never clears them.
 		/// </summary>
-		internal static void Load(string path, cp models) {
+		internal static void Load(string path, NodeGroup models) {
 			using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read)) {
 				using (GZipStream zip = new GZipStream(file, CompressionMode.Decompress)) {
 					BinaryReader reader;
@@ -118,11 +118,11 @@ namespace Encoding {
 						geometry.Material = model.Material;
 						models.Add(new Canvas2[] { model });
 						if (model.atq.Count == 0)
-							model.__n1b258f04b6e46508d706398d(new Canvas(null, Matrix4.jim(), null) { Viewport = new adw(0, 0, 0, 0) });
+							model.__n1b258f04b6e46508d706398d(new Canvas(null, Matrix4.Identity(), null) { Viewport = new System.Drawing.Rectangle(0, 0, 0, 0) });
 						else {
 							// Source scale is forced to 1 for this call and restored after it.
 							Vector3 scale = model.atq[0].SourceEntity.Scale; model.atq[0].SourceEntity.Scale = new Vector3(1d);
-							model.__n1b258f04b6e46508d706398d(new Canvas(null, Matrix4.jim(), null) { Viewport = new adw(0, 0, 0, 0) });
+							model.__n1b258f04b6e46508d706398d(new Canvas(null, Matrix4.Identity(), null) { Viewport = new System.Drawing.Rectangle(0, 0, 0, 0) });
 							model.atq[0].SourceEntity.Scale = scale; }
 						// Invariant culture keeps '.' as the decimal separator. One value sets a
 						// uniform scale.

@@ -85,7 +85,7 @@ namespace Encoding
       if (ExceedsStream(stream, metadataLength))
         throw new Exception("Invalid MetaData Length!");
 
-      Metadata = JobDescription.bhg(stream, metadataLength);
+      Metadata = JobDescription.Load(stream, metadataLength);
 
       // Taken before the fixed blocks are read, so it marks where PaletteBlock begins. It stays 0
       // for streams that cannot seek.
@@ -129,7 +129,7 @@ namespace Encoding
       // The metadata is buffered first because its length prefix must be written before it.
       using (var metadataStream = new MemoryStream())
       {
-        Metadata.bhf(metadataStream);
+        Metadata.Save(metadataStream);
 
         stream.Write(BitConverter.GetBytes((uint)metadataStream.Length), 0, 4);
         metadataStream.Position = 0;

@@ -19,6 +19,11 @@ namespace Input2
             window.KeyPress += OnKeyPress;
         }
 
+        public void Initialize(Selection.InputController controller)
+        {
+            this.controller = controller;
+        }
+
         private Slot TranslateKey(Key key)
         {
             switch (key)
@@ -41,7 +46,7 @@ namespace Input2
                 case Key.ShiftLeft: return Slot.Shift;
                 case Key.ControlRight: return Slot.Control;
                 // Once the flag is set, AltRight releases Control before reporting Alt.
-                case Key.AltRight: if (shiftPressed) controller.cpt(Slot.Control, false); return Slot.Alt;
+                case Key.AltRight: if (shiftPressed) controller.KeyChanged(Slot.Control, false); return Slot.Alt;
                 case Key.ShiftRight: return Slot.Shift;
                 default:
                     return Slot.Invalid;
@@ -75,7 +80,7 @@ namespace Input2
                 dY = ev.Y - mousePosY;
                 mousePosX = ev.X;
                 mousePosY = ev.Y;
-                return controller.cpr(mousePosX, mousePosY, dX, dY);
+                return controller.PointerMoved(mousePosX, mousePosY, dX, dY);
             }
             else if (e is MouseButtonEventArgs)
             {
@@ -94,13 +99,13 @@ namespace Input2
                         i = 1;
                 }
                 if (i != -1)
-                    return controller.cps(i, ev.IsPressed);
+                    return controller.PointerButtonChanged(i, ev.IsPressed);
             }
             else if (e is MouseWheelEventArgs)
             {
                 var ev = e as MouseWheelEventArgs;
                 // Each wheel step is scaled by 60, so a Delta of 2 sends 120.
-                return controller.cpv(ev.Delta * 60);
+                return controller.WheelMoved(ev.Delta * 60);
             }
 
             return false;
@@ -111,21 +116,21 @@ namespace Input2
             // e must be a KeyboardKeyEventArgs. Otherwise ev is null and reading ev.Key throws.
             var ev = e as KeyboardKeyEventArgs;
             char ch = TranslateChar(ev.Key);
-            if (CharFilter.dtz(controller, ch)) return false;
+            if (CharFilter.IsShortcut(controller, ch)) return false;
             Slot key = TranslateKey(ev.Key);
-            return controller.cpt(key, true);
+            return controller.KeyChanged(key, true);
         }
 
         public bool OnKeyUp(EventArgs e)
         {
             var ev = e as KeyboardKeyEventArgs;
             Slot key = TranslateKey(ev.Key);
-            return controller.cpt(key, false);
+            return controller.KeyChanged(key, false);
         }
 
         public void OnKeyPress(object sender, KeyPressEventArgs e)
         {
-            controller.cpu(e.KeyChar);
+            controller.CharacterTyped(e.KeyChar);
         }
     }
 }

@@ -1,29 +1,29 @@
 namespace Input3 {
     public delegate void PointerButtonHandler(
-                    InputSource                     Source,
+                    Widget                          Source,
                     App.Geometry.PointerInfo        Pointer,
                     App.Geometry.Button             Button);
 
     public delegate void PointerHandler(
-                                InputSource             Source,
+                                Widget                  Source,
                                 App.Geometry.PointerInfo Pointer);
 
     /// <summary>
     /// This has the same signature as SourceNotifier, yet the two delegate types do not convert to
     /// each other.
     /// </summary>
-    public delegate void SourceHandler(InputSource Source);
+    public delegate void SourceHandler(Widget Source);
 
-    public delegate void SourceNotifier(InputSource Source);
+    public delegate void SourceNotifier(Widget Source);
 
     /// <summary>
     /// Values are implicit, from 0 to 18, so inserting a member renumbers every key after it.
     /// </summary>
     public enum KeyCode : int
     {
-        Key0 = 0,
-        Key1,
-        Key2,
+        Fixed = 0,
+        Top,
+        Bottom,
         Key3,
         Key4,
         Key5,
@@ -43,9 +43,9 @@ namespace Input3 {
     }
     public enum GestureKind : int
     {
-        Gesture0 = 0,
-        Gesture1,
-        Gesture2,
+        TopLeft = 0,
+        BottomLeft,
+        Stretch,
         Gesture3,
         Gesture4,
         Gesture5,
@@ -58,7 +58,7 @@ namespace Input3 {
     public enum PhaseKind : int
     {
         Phase0 = 0,
-        Phase1,
+        Centered,
         Phase2
     }
 }

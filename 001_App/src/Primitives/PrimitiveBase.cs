@@ -9,7 +9,7 @@ namespace Primitives
 	/// <summary>
 	/// A unique mesh
 	/// </summary>
-	public abstract class PrimitiveBase : InputDevice, ICoordinateHolder
+	public abstract partial class PrimitiveBase : Control, ICoordinateHolder
 	{
 		/// <summary>
 		/// The primitive defining the coordinate mapping of the uvw's

@@ -1,5 +1,4 @@
 using System;
-using App.Flags;
 using App.Geometry;
 
 

@@ -112,7 +112,7 @@ namespace Rendering
         }
 
 
-        public override void FillRectangle(Rectangle r)
+        public override void FillRect(Rectangle r)
         {
             // Queued textured quads are flushed while texturing is still on, so they keep their
             // texture. The rectangle is then drawn untextured.
@@ -225,7 +225,7 @@ namespace Rendering
             if (!textTextures.TryGetValue(k, out r))
             {
                 CachedText nr = new CachedText(this);
-                nr.SetText(text);
+                nr.SetText(text, font, StringFormat);
                 textTextures[k] = nr;
                 r = nr;
             }

@@ -9,7 +9,7 @@ namespace Segmentation {
     /// <summary>
     /// Base for segmentation steps that act on AForge blobs. Reset does nothing unless overridden.
     /// </summary>
-    internal abstract class BlobProcessorBase : ISegmentProcessor {
+    internal abstract partial class BlobProcessorBase : ISegmentProcessor {
 
 		protected double lowerThreshold;
 

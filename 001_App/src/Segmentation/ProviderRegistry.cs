@@ -7,7 +7,7 @@ using tangible.Melvivio.Properties;
 
 namespace Segmentation
 {
-    internal static class ProviderRegistry
+    internal static partial class ProviderRegistry
     {
         private static Dictionary<string, ISegmentProcessor> providers = new Dictionary<string, ISegmentProcessor>();
         static ProviderRegistry()

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Drawing.Imaging;
 
 using AForge;
-using AForge.Math;
 using AForge.Math.Geometry;
 using AForge.Imaging;
 using AForge.Imaging.Filters;
@@ -303,7 +302,7 @@ namespace Segmentation
                 {
                     var off2 = t1 + t2;
                     if (off2.X < 0 || off2.Y < 0 ||
-                        off2.X >= blobImage.Width || off2.Y >= blobImage.Height) continue;
+                        off2.X >= mLayerImage.Width || off2.Y >= mLayerImage.Height) continue;
                     if (withoutBlobArea.Contains(off2.X, off2.Y))
                     {
                         if (blobImage.GetPixel(off2.X - withoutBlobArea.Left, off2.Y - withoutBlobArea.Top).R != 0)

@@ -58,7 +58,7 @@ namespace ThreeDsImport
 
 		public ThreeDsLoader(string file_name, string texturepath, SceneNode parentowner) : base(file_name, texturepath, parentowner)
 		{
-			System.IO.Stream bufferedStream = AssetManager.kch(file_name);
+			System.IO.Stream bufferedStream = AssetManager.Open(file_name);
 			this.reader = new System.IO.BinaryReader(bufferedStream);
 			this.reader.BaseStream.Seek(0L, System.IO.SeekOrigin.Begin);
 			ThreeDsLoader.Chunk chunk = new ThreeDsLoader.Chunk(this.reader);
@@ -101,10 +101,10 @@ namespace ThreeDsImport
 				{
 					// The object name is read before its mesh subchunks, which follow it in the
 					// same chunk.
-					string text = this.hdy(chunk);
+					string text = this.ReadString(chunk);
 					ObjGeometry mesh = this.ReadMesh(chunk, text);
 					mesh.Name = text;
-					mesh.hcx();
+					mesh.GenerateNormals();
 					break;
 				}
 				case ChunkId.MaterialBlock:
@@ -128,7 +128,7 @@ namespace ThreeDsImport
 				switch ((ChunkId)chunk.Id)
 				{
 				case ChunkId.MaterialName:
-					name = this.hdy(chunk);
+					name = this.ReadString(chunk);
 					material.Name = name;
 					break;
 				case ChunkId.MaterialAmbient:
@@ -156,7 +156,7 @@ namespace ThreeDsImport
 				parent.BytesRead += chunk.BytesRead;
 			}
 			// Registered even when no name subchunk appeared.
-			AssetRegistry.atn.Add(material);
+			AssetRegistry.Materials.Add(material);
 		}
 
 		private void ReadTextureMap(ThreeDsLoader.Chunk parent, MaterialDefinition material)
@@ -166,10 +166,10 @@ namespace ThreeDsImport
 				ThreeDsLoader.Chunk chunk = new ThreeDsLoader.Chunk(this.reader);
 				if ((ChunkId)chunk.Id == ChunkId.TextureFileName)
 				{
-					string fileName = this.hdy(chunk);
-					// The file name is lowercased and joined to eum. If that file is absent, the
+					string fileName = this.ReadString(chunk);
+					// The file name is lowercased and joined to TextureFolder. If that file is absent, the
 					// same name with an .ibc extension is used without checking that it exists.
-					string path = eum + fileName.ToLower();
+					string path = TextureFolder + fileName.ToLower();
 					if (!System.IO.File.Exists(path))
 					{
 						path = System.IO.Path.ChangeExtension(path, ".ibc");
@@ -214,7 +214,7 @@ namespace ThreeDsImport
 
 		private ObjGeometry ReadMesh(ThreeDsLoader.Chunk parent, string meshname)
 		{
-			return this.ReadMesh(parent, AssetRegistry.aua(meshname));
+			return this.ReadMesh(parent, AssetRegistry.CreateGeometry(meshname));
 		}
 
 		private void ReadTransform(ThreeDsLoader.Chunk parent, ObjGeometry mesh)
@@ -257,8 +257,8 @@ namespace ThreeDsImport
 				}
 				case ChunkId.MaterialGroup:
 				{
-					string text = this.hdy(chunk);
-					mesh.Material = AssetRegistry.atz(text, true);
+					string text = this.ReadString(chunk);
+					mesh.Material = AssetRegistry.FindMaterial(text, true);
 					// Whatever follows the group name is discarded.
 					this.SkipChunk(chunk);
 					break;

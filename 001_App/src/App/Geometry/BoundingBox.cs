@@ -11,12 +11,12 @@ namespace App.Geometry
 		public enum BoxFace
 		{
 			None,
-			NegativeY,
-			PositiveY,
-			NegativeX,
-			PositiveX,
-			NegativeZ,
-			PositiveZ,
+			Front,
+			Back,
+			Left,
+			Right,
+			Top,
+			Bottom,
 			Inside
 		}
 
@@ -60,8 +60,8 @@ namespace App.Geometry
 
 		public BoundingBox(BoundingBox existing, double Scale)
 		{
-			this.bottomLeft = Vector3.aso(existing.BottomLeft, Scale);
-			this.topRight = Vector3.aso(existing.TopRight, Scale);
+			this.bottomLeft = Vector3.Multiply(existing.BottomLeft, Scale);
+			this.topRight = Vector3.Multiply(existing.TopRight, Scale);
 		}
 
 		/// <summary>
@@ -96,7 +96,7 @@ namespace App.Geometry
 		{
 			get
 			{
-				return Vector3.asm(this.topRight, this.bottomLeft);
+				return Vector3.Subtract(this.topRight, this.bottomLeft);
 			}
 		}
 
@@ -104,7 +104,7 @@ namespace App.Geometry
 		{
 			get
 			{
-				return this.jse();
+				return this.GetWidth();
 			}
 			set
 			{
@@ -128,17 +128,17 @@ namespace App.Geometry
 		{
 			get
 			{
-				return this.jsg();
+				return this.GetDepth();
 			}
 			set
 			{
-				this.jsj(value);
+				this.SetDepth(value);
 			}
 		}
 
 		private double GetHeight()
 		{
-			return this.topRight.arj - this.bottomLeft.arj;
+			return this.topRight.Y - this.bottomLeft.Y;
 		}
 
 		/// <summary>
@@ -147,16 +147,16 @@ namespace App.Geometry
 		/// </summary>
 		private void SetWidth(double value)
 		{
-			Vector3 center = this.jrs();
-			this.bottomLeft.ari = center.ari - value / 2.0;
-			this.topRight.ari = center.ari + value / 2.0;
+			Vector3 center = this.GetCenter();
+			this.bottomLeft.X = center.X - value / 2.0;
+			this.topRight.X = center.X + value / 2.0;
 		}
 
 		private void SetHeight(double value)
 		{
-			Vector3 center = this.jrs();
-			this.bottomLeft.arj = center.arj - value / 2.0;
-			this.topRight.arj = center.arj + value / 2.0;
+			Vector3 center = this.GetCenter();
+			this.bottomLeft.Y = center.Y - value / 2.0;
+			this.topRight.Y = center.Y + value / 2.0;
 		}
 
 		public static BoundingBox op_Union(BoundingBox first, BoundingBox second)
@@ -165,8 +165,8 @@ namespace App.Geometry
 			BoundingBox result = new BoundingBox();
 			result.BottomLeft = new Vector3(first.BottomLeft);
 			result.TopRight = new Vector3(first.TopRight);
-			result.jrt(second.TopRight);
-			result.jrv(second.BottomLeft);
+			result.ExtendTopRight(second.TopRight);
+			result.ExtendBottomLeft(second.BottomLeft);
 			return result;
 		}
 
@@ -176,9 +176,9 @@ namespace App.Geometry
 		/// </summary>
 		public bool ContainsPoint(Vector3 point)
 		{
-			return point.ari >= this.bottomLeft.ari & point.ari <= this.TopRight.ari
-				& point.arj >= this.bottomLeft.arj & point.arj <= this.TopRight.arj
-				& point.ark >= this.bottomLeft.ark & point.ark <= this.TopRight.ark;
+			return point.X >= this.bottomLeft.X & point.X <= this.TopRight.X
+				& point.Y >= this.bottomLeft.Y & point.Y <= this.TopRight.Y
+				& point.Z >= this.bottomLeft.Z & point.Z <= this.TopRight.Z;
 		}
 
 		/// <summary>
@@ -191,79 +191,79 @@ namespace App.Geometry
 			double halfWidth = this.Width / 2.0;
 			double halfHeight = this.Height / 2.0;
 			double halfDepth = this.Depth / 2.0;
-			Vector3 c000 = new Vector3(center.ari - halfWidth, center.arj - halfHeight, center.ark - halfDepth);
-			Vector3 c100 = new Vector3(center.ari + halfWidth, center.arj - halfHeight, center.ark - halfDepth);
-			Vector3 c010 = new Vector3(center.ari - halfWidth, center.arj + halfHeight, center.ark - halfDepth);
-			Vector3 c110 = new Vector3(center.ari + halfWidth, center.arj + halfHeight, center.ark - halfDepth);
-			Vector3 c001 = new Vector3(center.ari - halfWidth, center.arj - halfHeight, center.ark + halfDepth);
-			Vector3 c101 = new Vector3(center.ari + halfWidth, center.arj - halfHeight, center.ark + halfDepth);
-			Vector3 c111 = new Vector3(center.ari + halfWidth, center.arj + halfHeight, center.ark + halfDepth);
+			Vector3 c000 = new Vector3(center.X - halfWidth, center.Y - halfHeight, center.Z - halfDepth);
+			Vector3 c100 = new Vector3(center.X + halfWidth, center.Y - halfHeight, center.Z - halfDepth);
+			Vector3 c010 = new Vector3(center.X - halfWidth, center.Y + halfHeight, center.Z - halfDepth);
+			Vector3 c110 = new Vector3(center.X + halfWidth, center.Y + halfHeight, center.Z - halfDepth);
+			Vector3 c001 = new Vector3(center.X - halfWidth, center.Y - halfHeight, center.Z + halfDepth);
+			Vector3 c101 = new Vector3(center.X + halfWidth, center.Y - halfHeight, center.Z + halfDepth);
+			Vector3 c111 = new Vector3(center.X + halfWidth, center.Y + halfHeight, center.Z + halfDepth);
 			ClipEquation plane1 = new ClipEquation(c000, c100, c101);
 			ClipEquation plane2 = new ClipEquation(c010, c110, c111);
 			ClipEquation plane3 = new ClipEquation(c001, c000, c010);
 			ClipEquation plane4 = new ClipEquation(c101, c100, c110);
 			ClipEquation plane5 = new ClipEquation(c000, c100, c110);
 			ClipEquation plane6 = new ClipEquation(c001, c101, c111);
-			Vector3 hit1 = plane1.jjw(ray);
-			Vector3 hit2 = plane2.jjw(ray);
-			Vector3 hit3 = plane3.jjw(ray);
-			Vector3 hit4 = plane4.jjw(ray);
-			Vector3 hit5 = plane6.jjw(ray);
-			Vector3 hit6 = plane5.jjw(ray);
+			Vector3 hit1 = plane1.Intersect(ray);
+			Vector3 hit2 = plane2.Intersect(ray);
+			Vector3 hit3 = plane3.Intersect(ray);
+			Vector3 hit4 = plane4.Intersect(ray);
+			Vector3 hit5 = plane6.Intersect(ray);
+			Vector3 hit6 = plane5.Intersect(ray);
 			BoundingBox.BoxFace face = BoundingBox.BoxFace.None;
 			double nearest = double.MaxValue;
 			if (this.ContainsPoint(hit1))
 			{
-				double length = Vector3.asm(ray.Vector1, hit1).Length;
+				double length = Vector3.Subtract(ray.Vector1, hit1).Length;
 				if (length < nearest)
 				{
 					nearest = length;
-					face = BoundingBox.BoxFace.PositiveZ;
+					face = BoundingBox.BoxFace.Bottom;
 				}
 			}
 			if (this.ContainsPoint(hit2))
 			{
-				double length2 = Vector3.asm(ray.Vector1, hit2).Length;
+				double length2 = Vector3.Subtract(ray.Vector1, hit2).Length;
 				if (length2 < nearest)
 				{
 					nearest = length2;
-					face = BoundingBox.BoxFace.NegativeZ;
+					face = BoundingBox.BoxFace.Top;
 				}
 			}
 			if (this.ContainsPoint(hit3))
 			{
-				double length3 = Vector3.asm(ray.Vector1, hit3).Length;
+				double length3 = Vector3.Subtract(ray.Vector1, hit3).Length;
 				if (length3 < nearest)
 				{
 					nearest = length3;
-					face = BoundingBox.BoxFace.NegativeX;
+					face = BoundingBox.BoxFace.Left;
 				}
 			}
 			if (this.ContainsPoint(hit4))
 			{
-				double length4 = Vector3.asm(ray.Vector1, hit4).Length;
+				double length4 = Vector3.Subtract(ray.Vector1, hit4).Length;
 				if (length4 < nearest)
 				{
 					nearest = length4;
-					face = BoundingBox.BoxFace.PositiveX;
+					face = BoundingBox.BoxFace.Right;
 				}
 			}
 			if (this.ContainsPoint(hit5))
 			{
-				double length5 = Vector3.asm(ray.Vector1, hit5).Length;
+				double length5 = Vector3.Subtract(ray.Vector1, hit5).Length;
 				if (length5 < nearest)
 				{
 					nearest = length5;
-					face = BoundingBox.BoxFace.NegativeY;
+					face = BoundingBox.BoxFace.Front;
 				}
 			}
 			if (this.ContainsPoint(hit6))
 			{
-				double length6 = Vector3.asm(ray.Vector1, hit6).Length;
+				double length6 = Vector3.Subtract(ray.Vector1, hit6).Length;
 				if (length6 < nearest)
 				{
 					nearest = length6;
-					face = BoundingBox.BoxFace.PositiveY;
+					face = BoundingBox.BoxFace.Back;
 				}
 			}
 			if (face != BoundingBox.BoxFace.None)
@@ -273,29 +273,29 @@ namespace App.Geometry
 			// If no plane hit lies in the box, a per-axis slab test follows. An axis whose origin
 			// lies within the slab gets t = -1 and cannot become tMax unless the others are also
 			// negative.
-			Vector3 direction = Vector3.aso(ray.Direction(), 100.0);
+			Vector3 direction = Vector3.Multiply(ray.Direction(), 100.0);
 			bool inside = true;
 			double tX;
-			if (ray.Vector1.ari < this.bottomLeft.ari)
+			if (ray.Vector1.X < this.bottomLeft.X)
 			{
 				// Example: origin x = -5, box min x = 0 and direction x = 10 give tX = 5 / 10 =
 				// 0.5.
-				tX = this.BottomLeft.ari - ray.Vector1.ari;
-				if (tX > direction.ari)
+				tX = this.BottomLeft.X - ray.Vector1.X;
+				if (tX > direction.X)
 				{
 					return BoundingBox.BoxFace.None;
 				}
-				tX /= direction.ari;
+				tX /= direction.X;
 				inside = false;
 			}
-			else if (ray.Vector1.ari > this.TopRight.ari)
+			else if (ray.Vector1.X > this.TopRight.X)
 			{
-				tX = this.TopRight.ari - ray.Vector1.ari;
-				if (tX < direction.ari)
+				tX = this.TopRight.X - ray.Vector1.X;
+				if (tX < direction.X)
 				{
 					return BoundingBox.BoxFace.None;
 				}
-				tX /= direction.ari;
+				tX /= direction.X;
 				inside = false;
 			}
 			else
@@ -303,24 +303,24 @@ namespace App.Geometry
 				tX = -1.0;
 			}
 			double tY;
-			if (ray.Vector1.arj < this.BottomLeft.arj)
+			if (ray.Vector1.Y < this.BottomLeft.Y)
 			{
-				tY = this.BottomLeft.arj - ray.Vector1.arj;
-				if (tY > direction.arj)
+				tY = this.BottomLeft.Y - ray.Vector1.Y;
+				if (tY > direction.Y)
 				{
 					return BoundingBox.BoxFace.None;
 				}
-				tY /= direction.arj;
+				tY /= direction.Y;
 				inside = false;
 			}
-			else if (ray.Vector1.arj > this.TopRight.arj)
+			else if (ray.Vector1.Y > this.TopRight.Y)
 			{
-				tY = this.TopRight.arj - ray.Vector1.arj;
-				if (tY < direction.arj)
+				tY = this.TopRight.Y - ray.Vector1.Y;
+				if (tY < direction.Y)
 				{
 					return BoundingBox.BoxFace.None;
 				}
-				tY /= direction.arj;
+				tY /= direction.Y;
 				inside = false;
 			}
 			else
@@ -328,24 +328,24 @@ namespace App.Geometry
 				tY = -1.0;
 			}
 			double tZ;
-			if (ray.Vector1.ark < this.BottomLeft.ark)
+			if (ray.Vector1.Z < this.BottomLeft.Z)
 			{
-				tZ = this.BottomLeft.ark - ray.Vector1.ark;
-				if (tZ > direction.ark)
+				tZ = this.BottomLeft.Z - ray.Vector1.Z;
+				if (tZ > direction.Z)
 				{
 					return BoundingBox.BoxFace.None;
 				}
-				tZ /= direction.ark;
+				tZ /= direction.Z;
 				inside = false;
 			}
-			else if (ray.Vector1.ark > this.TopRight.ark)
+			else if (ray.Vector1.Z > this.TopRight.Z)
 			{
-				tZ = this.TopRight.ark - ray.Vector1.ark;
-				if (tZ < direction.ark)
+				tZ = this.TopRight.Z - ray.Vector1.Z;
+				if (tZ < direction.Z)
 				{
 					return BoundingBox.BoxFace.None;
 				}
-				tZ /= direction.ark;
+				tZ /= direction.Z;
 				inside = false;
 			}
 			else
@@ -371,39 +371,39 @@ namespace App.Geometry
 			// result is None.
 			if (tMax == tX)
 			{
-				double coordA = ray.Vector1.arj + direction.arj * tMax;
-				double coordB = ray.Vector1.ark + direction.ark * tMax;
-				if (coordA < this.BottomLeft.arj || coordA > this.TopRight.arj)
+				double coordA = ray.Vector1.Y + direction.Y * tMax;
+				double coordB = ray.Vector1.Z + direction.Z * tMax;
+				if (coordA < this.BottomLeft.Y || coordA > this.TopRight.Y)
 				{
 					return BoundingBox.BoxFace.None;
 				}
-				if (coordB < this.BottomLeft.ark || coordB > this.TopRight.ark)
+				if (coordB < this.BottomLeft.Z || coordB > this.TopRight.Z)
 				{
 					return BoundingBox.BoxFace.None;
 				}
 			}
 			else if (tMax == tY)
 			{
-				double coordA = ray.Vector1.ari + direction.ari * tMax;
-				double coordB = ray.Vector1.ark + direction.ark * tMax;
-				if (coordA < this.BottomLeft.ari || coordA > this.TopRight.ari)
+				double coordA = ray.Vector1.X + direction.X * tMax;
+				double coordB = ray.Vector1.Z + direction.Z * tMax;
+				if (coordA < this.BottomLeft.X || coordA > this.TopRight.X)
 				{
 					return BoundingBox.BoxFace.None;
 				}
-				if (coordB < this.BottomLeft.ark || coordB > this.TopRight.ark)
+				if (coordB < this.BottomLeft.Z || coordB > this.TopRight.Z)
 				{
 					return BoundingBox.BoxFace.None;
 				}
 			}
 			else
 			{
-				double coordA = ray.Vector1.ari + direction.ari * tMax;
-				double coordB = ray.Vector1.arj + direction.arj * tMax;
-				if (coordA < this.BottomLeft.ari || coordA > this.TopRight.ari)
+				double coordA = ray.Vector1.X + direction.X * tMax;
+				double coordB = ray.Vector1.Y + direction.Y * tMax;
+				if (coordA < this.BottomLeft.X || coordA > this.TopRight.X)
 				{
 					return BoundingBox.BoxFace.None;
 				}
-				if (coordB < this.BottomLeft.arj || coordB > this.TopRight.arj)
+				if (coordB < this.BottomLeft.Y || coordB > this.TopRight.Y)
 				{
 					return BoundingBox.BoxFace.None;
 				}

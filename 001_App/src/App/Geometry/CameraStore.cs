@@ -5,6 +5,12 @@ namespace App.Geometry
     /// </summary>
     internal abstract class CameraStore
     {
+        /// <summary>
+        /// Sends the cached state to GL, e.g. once a scene is built; with depthTest the depth test
+        /// starts on.
+        /// </summary>
+        public abstract void Initialize(bool depthTest);
+
         public abstract void SetDepthFunc(ComponentType depthFunc);
 
         public abstract void SetDepthTest(bool enable);

@@ -43,6 +43,8 @@ namespace App.Geometry
 			// window closes.
 			System.Threading.Thread backgroundThread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(RunWindowThread));
 			backgroundThread.Name = "Threaded Window";
+			// The panel's commands open file dialogs on this thread.
+			backgroundThread.SetApartmentState(System.Threading.ApartmentState.STA);
 			backgroundThread.Start(panel);
 		}
 

@@ -13,6 +13,19 @@ namespace App.Geometry
         }
 
         protected abstract int AvailableCount();
+
+        /// <summary>
+        /// The number of lights that hold a slot.
+        /// </summary>
+        public int ActiveCount
+        {
+            get { return AvailableCount(); }
+        }
+
+        public virtual void Enable()
+        {
+            enabled = true;
+        }
         
         public virtual void Disable()
         {

@@ -17,6 +17,7 @@ namespace App.Geometry
 		public static Vector3 UnitZ = new Vector3(0.0, 0.0, 1.0);
 		public static double ToDegrees(double radians ) { return radians * MathHelpers.RadianToDegree; }
 		public static float ToDegrees(float radians ) { return radians * MathHelpers.RadianToDegreeSingle; }
+		public static float DegreesToRadians(float degrees ) { return degrees * MathHelpers.DegreeToRadianSingle; }
 		public static float WrapToUnit(float value ) {
 			// Values in 0 to 1 return unchanged; others shift by exactly one, so only inputs
 			// between -1 and 2 land in range (-0.25 gives 0.75, 1.25 gives 0.25).

@@ -13,7 +13,7 @@ namespace App.Geometry
 		/// </summary>
 		public ProjectionSettings()
 		{
-			this.baseMatrix = SharedResources.Scene.__nccd53e2e776abfa168da9070();
+			this.baseMatrix = SharedResources.Scene.GetProjectionMatrix();
 			this.projection = SharedResources.Scene.GetModelViewMatrix();
 			this.Viewport = SharedResources.Primitives.GetViewport();
 		}

@@ -44,14 +44,14 @@ namespace App.Geometry
 			this.FirstVertex.Point = new Vector3(A);
 			this.SecondVertex.Point = new Vector3(B);
 			this.ThirdVertex.Point = new Vector3(C);
-			this.FirstVertex.Normal = Vector3.aso(Vector3.asm(B, A), Vector3.asm(C, A));
-			this.FirstVertex.Normal.asz();
+			this.FirstVertex.Normal = Vector3.Multiply(Vector3.Subtract(B, A), Vector3.Subtract(C, A));
+			this.FirstVertex.Normal.Normalize();
 			this.SecondVertex.Normal = new Vector3(this.FirstVertex.Normal);
 			this.ThirdVertex.Normal = new Vector3(this.FirstVertex.Normal);
 			this.FirstVertex.Texture = new TexCoord();
 			this.SecondVertex.Texture = new TexCoord();
 			this.ThirdVertex.Texture = new TexCoord();
-			this.Material = DefaultColors.isj;
+			this.Material = DefaultColors.Black;
 		}
 
 		/// <summary>
@@ -63,7 +63,7 @@ namespace App.Geometry
 			this.FirstVertex = v1;
 			this.SecondVertex = v2;
 			this.ThirdVertex = v3;
-			this.Material = DefaultColors.isj;
+			this.Material = DefaultColors.Black;
 		}
 
 		/// <summary>
@@ -80,7 +80,7 @@ namespace App.Geometry
 			this.FirstVertex.Texture = new TexCoord();
 			this.SecondVertex.Texture = new TexCoord();
 			this.ThirdVertex.Texture = new TexCoord();
-			this.Material = DefaultColors.isj;
+			this.Material = DefaultColors.Black;
 		}
 
 		/// <summary>
@@ -164,7 +164,7 @@ namespace App.Geometry
 		{
 			List<Triangle> list = new List<Triangle>();
 			List<Triangle> list2 = new List<Triangle>();
-			switch (triangle.jod(ref cutter))
+			switch (triangle.Classify(ref cutter))
 			{
 			case Smoothing2.Outside:
 				if (cullFace != CullFace2.Front)
@@ -173,7 +173,7 @@ namespace App.Geometry
 				}
 				break;
 			case Smoothing2.Spanning:
-				triangle.joc(cutter, list, list2);
+				triangle.Split(cutter, list, list2);
 				if (cullFace != CullFace2.Back)
 				{
 					foreach (Triangle current in list)
@@ -191,7 +191,7 @@ namespace App.Geometry
 				}
 				break;
 			case Smoothing2.Coplanar:
-				triangle.FirstVertex.Normal.asf(cutter.FirstVertex.Point, cutter.FirstVertex.Normal);
+				triangle.FirstVertex.Normal.DistanceToPlane(cutter.FirstVertex.Point, cutter.FirstVertex.Normal);
 				break;
 			}
 		}

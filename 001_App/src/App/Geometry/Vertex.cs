@@ -29,7 +29,7 @@ namespace App.Geometry
 
 		public Vertex(ElementWrapper h)
 		{
-			h.ird(this);
+			h.ApplyTo(this);
 		}
 
 		public Vertex()

@@ -47,7 +47,7 @@ namespace App.Graphics
         {
             // plane is cast unchanged, so it must be a ClipPlaneName value rather than the 0 to 5
             // index SetCapability takes.
-            GL.ClipPlane((ClipPlaneName)plane, equation.jjr());
+            GL.ClipPlane((ClipPlaneName)plane, equation.ToArray());
         }
 
         public override int[] GetViewport()
@@ -58,11 +58,18 @@ namespace App.Graphics
             return viewport;
         }
 
+        public override void SetViewport(int x, int y, int width, int height) { GL.Viewport(x, y, width, height); }
+
         public override void SetScissor(int x, int y, int width, int height) { GL.Scissor(x, y, width, height); }
 
         public override void EnableScissorTest()
         {
             GL.Enable(EnableCap.ScissorTest);
+        }
+
+        public override void ResetRenderState()
+        {
+            GL.Disable(EnableCap.ScissorTest);
         }
     }
 }

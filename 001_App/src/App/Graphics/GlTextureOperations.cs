@@ -32,7 +32,7 @@ namespace App.Graphics
                     break;
 
                 case App.Geometry.TextureParameter.GL_TEXTURE_3D:
-                    cap = EnableCap.Texture3D;
+                    cap = EnableCap.Texture3DExt;
                     break;
             }
 
@@ -123,14 +123,14 @@ namespace App.Graphics
             // Every slice is assumed to be as long as the first one. An empty array throws here,
             // and a slice longer than the first one makes CopyTo throw. For example, 4 slices of
             // 64x64 RGBA give 16384 bytes each and 65536 in total.
-            int sliceSize = images[0].jxm.Length;
+            int sliceSize = images[0].Pixels.Length;
             int sliceCount = images.Length;
             int totalSize = sliceSize * sliceCount;
             byte[] data = new byte[totalSize];
             int offset = 0;
             foreach (Engine.Resources.HeightMap image in images)
             {
-                image.jxm.CopyTo(data, offset);
+                image.Pixels.CopyTo(data, offset);
                 offset += sliceSize;
             }
 
@@ -177,7 +177,7 @@ namespace App.Graphics
                 pixelFormat = PixelFormat.Rgb;
             }
 
-            GL.TexImage2D(TextureTarget.Texture2D, 0, internalFormat, image.Width, image.Height, 0, pixelFormat, PixelType.UnsignedByte, image.jxm);
+            GL.TexImage2D(TextureTarget.Texture2D, 0, internalFormat, image.Width, image.Height, 0, pixelFormat, PixelType.UnsignedByte, image.Pixels);
             GenerateMipmaps(TextureTarget.Texture2D, mipmap);
             return;
         }
@@ -200,7 +200,7 @@ namespace App.Graphics
             SetTextureEnabled(0, App.Geometry.TextureParameter.GL_TEXTURE_1D, true);
             // The whole image is laid out as one row of Width*Height texels, four bytes each, so a
             // 16x16 image becomes 256 texels.
-            GL.TexImage1D(TextureTarget.Texture1D, 0, defaultInternalFormat, image.Width * image.Height, 0, PixelFormat.Rgba, PixelType.UnsignedByte, image.jxm);
+            GL.TexImage1D(TextureTarget.Texture1D, 0, defaultInternalFormat, image.Width * image.Height, 0, PixelFormat.Rgba, PixelType.UnsignedByte, image.Pixels);
             GL.TexParameter(TextureTarget.Texture1D, TextureParameterName.TextureMinFilter, (int)TextureMinFilter.Linear);
             GL.TexParameter(TextureTarget.Texture1D, TextureParameterName.TextureMagFilter, (int)TextureMinFilter.Linear);
         }

@@ -11,7 +11,7 @@ namespace App.Rendering
         /// <summary>
         /// Values not listed leave _BuffType unchanged.
         /// </summary>
-        protected override void UpdateTypeState(PrimitiveType2 primitive)
+        protected override void SetPrimitive(PrimitiveType2 primitive)
         {
             switch (primitive)
             {
@@ -90,7 +90,7 @@ namespace App.Rendering
         /// </summary>
         private int _CallList = -1;
 
-        protected override void ReleaseResources()
+        protected override void ReleaseBuffers()
         {
             // Resetting to -1 after deletion means releasing twice deletes the list only once.
             if (_CallList != -1)
@@ -98,7 +98,7 @@ namespace App.Rendering
                 GL.DeleteLists(_CallList, 1);
                 _CallList = -1;
             }
-            base.ReleaseResources();
+            base.ReleaseBuffers();
         }
 
         protected override void Render()

@@ -8,7 +8,7 @@ namespace App.Rendering
     /// Applies fixed-function OpenGL state and skips enable/disable calls that would not change the
     /// cached setting.
     /// </summary>
-    class GlRenderState : CameraStore
+    class GlRenderState : Engine.Gl.OpenGlRenderState
     {
         #region Fields
 
@@ -72,7 +72,7 @@ namespace App.Rendering
             }
         }
 
-        public override void SetDepthWrite(bool enable)
+        public override void SetDepthMask(bool enable)
         {
             if (enable != mDepthWrite)
             {

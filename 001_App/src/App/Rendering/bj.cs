@@ -13,7 +13,7 @@ namespace App.Rendering
     using System;
     using System.Collections.Generic;
 
-    internal class GlTransform : TransformBase
+    internal class GlTransform : Engine.Gl.GlTranslator
     {
         public override void Translate(Vector3 offset)
         {
@@ -28,7 +28,7 @@ namespace App.Rendering
         private Matrix4 matrix;
     }
 
-    internal partial class GlEngine : EngineBase
+    internal partial class GlEngine : Engine.Gl.GlEngine
     {
         /// <summary>
         /// All shared GL-backed helpers are installed here, before any window or geometry is
@@ -48,7 +48,7 @@ namespace App.Rendering
             SharedResources.SoundBank = new PreferenceStore();
             SharedResources.ShaderSet = new StateStore();
             SharedResources.FontCache = new Scene2();
-            AssetManager.DynamicAssetLoader += new LoadNotifier(OnDynamicAssetLoaded);
+            AssetManager.DynamicAssetLoader += new LoadNotifier(OnDynamicAssetLoad);
             // The loader thread is started only when dynamic loading is not disabled by the flag.
             if (!EngineFlags.DisableDynamicLoading)
             {
@@ -176,14 +176,14 @@ namespace App.Rendering
         private bool initialized;
     }
 
-    internal class GlLight : LightBase
+    internal class GlLight : Engine.Gl.GlLight
     {
         public GlLight(Color42 Ambient, Color42 Diffuse, Color42 Specular, Coordinates Coordinates, LightAttenuation Attenuation = null, float SpotFieldOfView = 45, float SpotExponent = 0) : base(Ambient, Diffuse, Specular, Coordinates, Attenuation, SpotFieldOfView, SpotExponent)
         {
 
         }
 
-        public override void Register()
+        public override void Unregister()
         {
             if (hasLightName)
             {

@@ -68,6 +68,19 @@ namespace Compression.MatchFinding
 			}
 		}
 
+		public void Create(uint keepSizeBefore, uint keepSizeAfter, uint keepSizeReserv)
+		{
+			this.keepSizeBefore = keepSizeBefore;
+			this.keepSizeAfter = keepSizeAfter;
+			uint blockSize = keepSizeBefore + keepSizeAfter + keepSizeReserv;
+			if (buffer == null || dictionarySize != blockSize)
+			{
+				dictionarySize = blockSize;
+				buffer = new byte[blockSize];
+			}
+			pointerToLastSafePosition = dictionarySize - keepSizeAfter;
+		}
+
 		public void SetStream(Stream stream)
 		{
 			this.stream = stream;

@@ -9,7 +9,7 @@ namespace Compression.MatchFinding {
 
         void Reset();
 
-        void Initialize();
+        void CloseStream();
 
         byte NextByte(
                                     int                 index);
@@ -19,7 +19,7 @@ namespace Compression.MatchFinding {
                                     uint                value,
                                     uint                mask);
 
-        uint Next();
+        uint GetAvailableBytes();
     }
 
     /// <summary>

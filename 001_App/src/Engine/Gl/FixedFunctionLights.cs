@@ -38,6 +38,15 @@ namespace Engine.Gl
             return maxLights - FreeLights.Count;
         }
 
+        public override void Enable()
+        {
+            if (!enabled)
+            {
+                GL.Enable(EnableCap.Lighting);
+                base.Enable();
+            }
+        }
+
         public override void Disable()
         {
             // Lighting is only switched off in GL when the flag says it is on.

@@ -95,5 +95,92 @@ namespace Engine.Gl
 			if (stencil) flags |= ClearBufferMask.StencilBufferBit;
 			OpenTK.Graphics.OpenGL.GL.Clear(flags);
 		}
+
+		public override bool IsReady()
+		{
+			return initialized;
+		}
+
+		/// <summary>
+		/// Sets the GL state that OpenGlRenderState's cached flags start from.
+		/// </summary>
+		public override void StartRendering()
+		{
+			OpenTK.Graphics.OpenGL.GL.ClearColor(0f, 0f, 0f, 1f);
+			OpenTK.Graphics.OpenGL.GL.ClearDepth(1d);
+			OpenTK.Graphics.OpenGL.GL.Enable(EnableCap.DepthTest);
+			OpenTK.Graphics.OpenGL.GL.DepthFunc(DepthFunction.Lequal);
+			OpenTK.Graphics.OpenGL.GL.DepthMask(true);
+			OpenTK.Graphics.OpenGL.GL.Enable(EnableCap.CullFace);
+			OpenTK.Graphics.OpenGL.GL.CullFace(CullFaceMode.Back);
+			OpenTK.Graphics.OpenGL.GL.ShadeModel(ShadingModel.Smooth);
+			OpenTK.Graphics.OpenGL.GL.Enable(EnableCap.Normalize);
+			OpenTK.Graphics.OpenGL.GL.Hint(HintTarget.PerspectiveCorrectionHint, HintMode.Nicest);
+			OpenTK.Graphics.OpenGL.GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
+		}
+
+		public override void Shutdown()
+		{
+			// Ends the resource loader's loop.
+			App.Geometry.EngineFlags.Running = false;
+			Engine.Resources.Texture2.DisposeAll();
+			Engine.Resources.AssetManager.DynamicAssetLoader -= new Engine.Resources.LoadNotifier(this.OnDynamicAssetLoad);
+		}
+
+		public override Engine.Resources.ShaderProgram LoadAsset(string vertexShader, string fragmentShader, bool isFile)
+		{
+			return new Engine.Gl.GlslProgram(vertexShader, fragmentShader, isFile);
+		}
+
+		public override string GetVendor()
+		{
+			return OpenTK.Graphics.OpenGL.GL.GetString(StringName.Vendor);
+		}
+
+		public override string GetRenderer()
+		{
+			return OpenTK.Graphics.OpenGL.GL.GetString(StringName.Renderer);
+		}
+
+		public override string GetVersion()
+		{
+			return OpenTK.Graphics.OpenGL.GL.GetString(StringName.Version);
+		}
+
+		public override string GetExtensions()
+		{
+			return OpenTK.Graphics.OpenGL.GL.GetString(StringName.Extensions);
+		}
+
+		public override string GetShadingLanguageVersion()
+		{
+			return OpenTK.Graphics.OpenGL.GL.GetString(StringName.ShadingLanguageVersion);
+		}
+
+		/// <summary>
+		/// Every shape's render buffer comes from here (PrimaryWindow / SecondaryWindow).
+		/// </summary>
+		protected App.Geometry.RenderBuffer SharedContext(object reference, App.Geometry.PrimitiveType2 primitive, int count)
+		{
+			return new Engine.Gl.VboRenderBuffer(reference, primitive, count);
+		}
+
+		/// <summary>
+		/// Loads run on the resource loader thread when there is one, else right away on the caller's.
+		/// </summary>
+		protected void OnDynamicAssetLoad(Engine.Resources.LoadCallback load)
+		{
+			if (ResourceLoader != null)
+			{
+				lock (ResourceLoader.PendingActions)
+				{
+					ResourceLoader.PendingActions.Add(load);
+				}
+			}
+			else
+			{
+				load();
+			}
+		}
 	}
 }

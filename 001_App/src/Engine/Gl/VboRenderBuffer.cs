@@ -85,7 +85,7 @@ namespace Engine.Gl
 			if (this.IndexCounter > 0)
 			{
 				GL.BindBuffer(BufferTarget.ArrayBuffer, indexBufferId);
-				GL.BufferData<float>(BufferTarget.ArrayBuffer, (IntPtr)(Indices.Length * 4), TexCoords, usage);
+				GL.BufferData(BufferTarget.ArrayBuffer, (IntPtr)(Indices.Length * 4), Indices, usage);
 			}
 		}
 

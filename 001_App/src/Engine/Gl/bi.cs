@@ -228,7 +228,7 @@ namespace App.Rendering
         public int vertexCount;
         protected bool indexedDrawing = false;
         /// <summary>
-        /// -1 means no buffer has been generated. ReleaseResources sets the handles back to -1.
+        /// -1 means no buffer has been generated. ReleaseBuffers sets the handles back to -1.
         /// </summary>
         private int normalBuffer = -1;
         private int vertexBuffer = -1;
@@ -237,7 +237,7 @@ namespace App.Rendering
         private int indexBuffer = -1;
         protected bool vertexBufferDirty = false;
 
-        protected override void SetPrimitiveType(PrimitiveType2 primitive)
+        protected override void SetPrimitive(PrimitiveType2 primitive)
         {
             switch (primitive)
             {
@@ -275,7 +275,7 @@ namespace App.Rendering
             : base(Reference, Primitive, Count, TexMaps, TexMapSize)
         {
             // The primitive is mapped in the constructor so it is set before the first Render.
-            SetPrimitiveType(Primitive);
+            SetPrimitive(Primitive);
         }
 
         /// <summary>
@@ -353,7 +353,7 @@ namespace App.Rendering
             // With no vertices nothing is generated, uploaded or drawn.
             if (vertexCount > 0)
             {
-                // Buffers are generated on first use, and again after ReleaseResources.
+                // Buffers are generated on first use, and again after ReleaseBuffers.
                 if (vertexBuffer < 0)
                 {
                     GenerateBuffers();
@@ -364,7 +364,7 @@ namespace App.Rendering
             }
         }
 
-        protected override void ReleaseResources()
+        protected override void ReleaseBuffers()
         {
             // Only live handles are deleted. Resetting them to -1 makes a second release a no-op.
             if (vertexBuffer >= 0)
@@ -394,7 +394,7 @@ namespace App.Rendering
                 indexBuffer = -1;
             }
             // GL buffers are freed before the base class releases its own resources.
-            base.ReleaseResources();
+            base.ReleaseBuffers();
         }
 
         protected override void Render()
@@ -440,7 +440,7 @@ namespace App.Rendering
             TextureUnit.Texture16, TextureUnit.Texture17, TextureUnit.Texture18, TextureUnit.Texture19, TextureUnit.Texture20, TextureUnit.Texture21, TextureUnit.Texture22, TextureUnit.Texture23, TextureUnit.Texture24, TextureUnit.Texture25, TextureUnit.Texture26, TextureUnit.Texture27, TextureUnit.Texture28, TextureUnit.Texture29, TextureUnit.Texture30, TextureUnit.Texture31
          };
 
-        protected override void SetPrimitiveType(PrimitiveType2 primitive)
+        protected override void SetPrimitive(PrimitiveType2 primitive)
         {
             switch (primitive)
             {
@@ -481,9 +481,9 @@ namespace App.Rendering
 
         }
 
-        protected override void ReleaseResources()
+        protected override void ReleaseBuffers()
         {
-            base.ReleaseResources();
+            base.ReleaseBuffers();
         }
 
         protected override void Render()

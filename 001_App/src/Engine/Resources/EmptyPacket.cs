@@ -1,3 +1,5 @@
+using App.Geometry;
+
 namespace Engine.Resources
 {
 	internal class EmptyPacket : MediaPacket

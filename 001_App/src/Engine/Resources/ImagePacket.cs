@@ -1,5 +1,6 @@
 using Diagnostics;
 using System;
+using App.Geometry;
 
 namespace Engine.Resources
 {
@@ -32,6 +33,14 @@ namespace Engine.Resources
 			set
 			{
 				this.height = value;
+			}
+		}
+
+		public StatusCode PixelFormat
+		{
+			get
+			{
+				return this.pixelFormat;
 			}
 		}
 

@@ -76,7 +76,7 @@ namespace Engine.Resources
 
 		public LineMaterial(ElementWrapper h)
 		{
-			h.ird(this);
+			h.ApplyTo(this);
 		}
 
 		/// <summary>
@@ -96,9 +96,9 @@ namespace Engine.Resources
 		protected override void ApplyState(float alpha = 1f)
 		{
 			base.ApplyState(alpha);
-			SharedResources.Cameras.__ne78e037c8a5ff0cd9fd3ce90(this.lineSmoothing);
-			SharedResources.Cameras.__nf41ae6fdd2d2f83d81dc8831(this.lineWidth);
-			SharedResources.Cameras.__n476ae586e33175d8d3dbb703(this.patternFactor, this.patternMask);
+			SharedResources.Cameras.SetLineSmooth(this.lineSmoothing);
+			SharedResources.Cameras.SetLineWidth(this.lineWidth);
+			SharedResources.Cameras.SetLineStipple(this.patternFactor, this.patternMask);
 		}
 
 		protected override void RestoreState()
@@ -106,9 +106,9 @@ namespace Engine.Resources
 			base.RestoreState();
 			// Resets to smoothing off, width 1 and pattern (1, 255), matching the field defaults
 			// except for width.
-			SharedResources.Cameras.__ne78e037c8a5ff0cd9fd3ce90(false);
-			SharedResources.Cameras.__nf41ae6fdd2d2f83d81dc8831(1f);
-			SharedResources.Cameras.__n476ae586e33175d8d3dbb703(1, 255);
+			SharedResources.Cameras.SetLineSmooth(false);
+			SharedResources.Cameras.SetLineWidth(1f);
+			SharedResources.Cameras.SetLineStipple(1, 255);
 		}
 	}
 }

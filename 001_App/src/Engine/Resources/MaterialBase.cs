@@ -20,7 +20,7 @@ namespace Engine.Resources
 
 		protected bool LightingEnabled = true;
 
-		protected ComponentType ShadeModel = ComponentType.neq;
+		protected ComponentType ShadeModel = ComponentType.LessOrEqual;
 
 		protected bool CullFace = true;
 
@@ -32,7 +32,7 @@ namespace Engine.Resources
 
 		protected bool AlphaTest = false;
 
-		protected DrawMode Mode = DrawMode.aeo;
+		protected DrawMode Mode = DrawMode.Modulate;
 
 		private ShadeMode shadeMode;
 
@@ -68,7 +68,7 @@ namespace Engine.Resources
 			}
 		}
 
-		public MaterialBase(bool CullFace = true, bool Blended = false, bool AlphaTest = false, DrawMode Mode = DrawMode.aeo, string Name = "Material")
+		public MaterialBase(bool CullFace = true, bool Blended = false, bool AlphaTest = false, DrawMode Mode = DrawMode.Modulate, string Name = "Material")
 		{
 			this.CullFace = CullFace;
 			this.Blended = Blended;
@@ -101,15 +101,15 @@ namespace Engine.Resources
 		/// </summary>
 		protected virtual void ApplyState(float alpha = 1f)
 		{
-			SharedResources.Cameras.__nf3761d2c1b543cc9c02e8573(this.CullFace);
-			SharedResources.Cameras.__n35ef99f7718e7d1f065bae63(this.shadeMode, this.projection);
-			SharedResources.Cameras.__n72e5025dd48826f3d9edc519(this.Mode);
-			SharedResources.Cameras.__n06d128ff550109e4f45ab489(this.ShadeModel);
-			SharedResources.Cameras.__n0234829d8b7e1e686ddeab86(this.DepthTest);
-			SharedResources.Cameras.__n070d959aedd432b85c464970(this.DepthWrite);
+			SharedResources.Cameras.SetCullFace(this.CullFace);
+			SharedResources.Cameras.SetShadeMode(this.shadeMode, this.projection);
+			SharedResources.Cameras.SetTextureBlendMode(this.Mode);
+			SharedResources.Cameras.SetDepthFunc(this.ShadeModel);
+			SharedResources.Cameras.SetDepthTest(this.DepthTest);
+			SharedResources.Cameras.SetDepthMask(this.DepthWrite);
 			if (this.AlphaTest)
 			{
-				SharedResources.Cameras.__n0af35a78a19606a20f7f6ced(true);
+				SharedResources.Cameras.SetAlphaTest(true);
 			}
 		}
 
@@ -121,9 +121,9 @@ namespace Engine.Resources
 		{
 			if (this.AlphaTest)
 			{
-				SharedResources.Cameras.__n0af35a78a19606a20f7f6ced(false);
+				SharedResources.Cameras.SetAlphaTest(false);
 			}
-			SharedResources.Cameras.__n070d959aedd432b85c464970(true);
+			SharedResources.Cameras.SetDepthMask(true);
 		}
 
 		public abstract Animation.ahz.PropertyAnimation CreateAnimation(int duration, int param1 = 0, int param2 = 0);

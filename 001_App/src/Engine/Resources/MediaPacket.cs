@@ -1,4 +1,5 @@
 using System;
+using App.Geometry;
 
 namespace Engine.Resources
 {
@@ -88,7 +89,7 @@ namespace Engine.Resources
 			// The decode timestamp is used unless it equals the sentinel fgo; then the
 			// presentation timestamp is used.
 			ulong timestamp = pts;
-			if (dts != TimeConstants.fgo)
+			if (dts != TimeConstants.NoTimestamp)
 			{
 				timestamp = dts;
 			}

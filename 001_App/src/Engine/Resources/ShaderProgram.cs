@@ -4,6 +4,15 @@ namespace Engine.Resources
     {
         protected int programId;
         protected bool isCompiled = false;
+
+        /// <summary>
+        /// True once both shaders compiled and the program linked.
+        /// </summary>
+        public bool Valid
+        {
+            get { return isCompiled; }
+        }
+
         public abstract void Dispose();
         public abstract void ApplyParameters(MaterialBase material);
         public abstract void Activate();
@@ -11,14 +20,14 @@ namespace Engine.Resources
         protected ImageHeader fragmentShader = default(ImageHeader);
 
         /// <summary>
-        /// When FromFile is true, the two arguments pass through ShaderPathResolver.kch and
-        /// EngineFlags.kay before compiling; otherwise they are used directly as source text.
+        /// When FromFile is true, the two arguments pass through AssetManager.Open and
+        /// EngineFlags.ReadText before compiling; otherwise they are used directly as source text.
         /// </summary>
         public ShaderProgram(string VertexProgram, string FragmentProgram, bool FromFile)
         {
             if (FromFile)
             {
-                CompileSources(App.Geometry.EngineFlags.kay(ShaderPathResolver.kch(VertexProgram)), App.Geometry.EngineFlags.kay(ShaderPathResolver.kch(FragmentProgram)));
+                CompileSources(App.Geometry.EngineFlags.ReadText(AssetManager.Open(VertexProgram)), App.Geometry.EngineFlags.ReadText(AssetManager.Open(FragmentProgram)));
             }
             else
             {

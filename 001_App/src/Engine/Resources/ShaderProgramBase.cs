@@ -99,7 +99,7 @@ namespace Engine.Resources
         {
             string cvs = BuildVertexSource(lightIndex, t);
             string cfs = BuildFragmentSource(lightIndex, t);
-            ShaderProgram p = SharedResources.ImageSet.LoadProgramFromString(cvs, cfs, false);
+            ShaderProgram p = SharedResources.ImageSet.LoadAsset(cvs, cfs, false);
 
             // An invalid program gives null, which leaves the cache slot empty, so the next
             // activation compiles again.

@@ -14,9 +14,9 @@ namespace Engine.Resources
 
 		private int shininess = 10;
 
-		public ChannelIndex SrcBlend = ChannelIndex.ner;
+		public ChannelIndex SrcBlend = ChannelIndex.Blue;
 
-		public ChannelIndex DstBlend = ChannelIndex.nes;
+		public ChannelIndex DstBlend = ChannelIndex.Alpha;
 
 		private bool lightingWasEnabled;
 
@@ -80,21 +80,60 @@ namespace Engine.Resources
 			}
 		}
 
+		/// <summary>
+		/// The flags MaterialBase keeps in protected fields of the same names, open to callers.
+		/// </summary>
+		public new bool CullFace
+		{
+			get
+			{
+				return base.CullFace;
+			}
+			set
+			{
+				base.CullFace = value;
+			}
+		}
+
+		public new bool AlphaTest
+		{
+			get
+			{
+				return base.AlphaTest;
+			}
+			set
+			{
+				base.AlphaTest = value;
+			}
+		}
+
+		public new bool Blended
+		{
+			get
+			{
+				return base.Blended;
+			}
+			set
+			{
+				base.Blended = value;
+			}
+		}
+
 		public StandardMaterial()
 		{
-			this.ambient = new Color42(DefaultColors.isx);
-			this.diffuse = new Color42(DefaultColors.iso);
-			this.specular = new Color42(DefaultColors.iso);
-			this.emission = new Color42(DefaultColors.isj);
+			this.ambient = new Color42(DefaultColors.DarkGray);
+			this.diffuse = new Color42(DefaultColors.White);
+			this.specular = new Color42(DefaultColors.White);
+			this.emission = new Color42(DefaultColors.Black);
 		}
 
 		public StandardMaterial(ElementWrapper h)
 		{
-			this.ambient = new Color42(DefaultColors.isx);
-			this.diffuse = new Color42(DefaultColors.iso);
-			this.specular = new Color42(DefaultColors.iso);
-			this.emission = new Color42(DefaultColors.isj);
-			h.ird(this);
+			this.ambient = new Color42(DefaultColors.DarkGray);
+			this.diffuse = new Color42(DefaultColors.White);
+			this.specular = new Color42(DefaultColors.White);
+			this.emission = new Color42(DefaultColors.Black);
+			h.ApplyTo(this);
 		}
 
 		/// <summary>
@@ -105,15 +144,15 @@ namespace Engine.Resources
 		{
 			if (Diffuse == null)
 			{
-				this.diffuse = new Color42(DefaultColors.iso);
+				this.diffuse = new Color42(DefaultColors.White);
 			}
 			else
 			{
 				this.diffuse = new Color42(Diffuse);
 			}
-			this.ambient = new Color42(Color42.itv(this.diffuse, 0.5f));
-			this.specular = new Color42(Color42.itv(this.diffuse, 1.5f));
-			this.emission = new Color42(DefaultColors.isj);
+			this.ambient = new Color42(Color42.Scale(this.diffuse, 0.5f));
+			this.specular = new Color42(Color42.Scale(this.diffuse, 1.5f));
+			this.emission = new Color42(DefaultColors.Black);
 			this.AlphaTest = AlphaTest;
 			this.CullFace = CullFace;
 			this.DepthTest = DepthAffected;
@@ -123,23 +162,23 @@ namespace Engine.Resources
 		/// CullFace defaults to false here, unlike the base constructor and the other overloads.
 		/// Null colours fall back to the defaults.
 		/// </summary>
-		public StandardMaterial(Color42 Ambient, Color42 Diffuse, Color42 Specular = null, Color42 Emission = null, int Shininess = 10, bool Blended = false, bool AlphaTest = false, bool CullFace = false, DrawMode Mode = DrawMode.aeo) : base(CullFace, Blended, AlphaTest, Mode, "Material")
+		public StandardMaterial(Color42 Ambient, Color42 Diffuse, Color42 Specular = null, Color42 Emission = null, int Shininess = 10, bool Blended = false, bool AlphaTest = false, bool CullFace = false, DrawMode Mode = DrawMode.Modulate) : base(CullFace, Blended, AlphaTest, Mode, "Material")
 		{
 			if (Ambient == null)
 			{
-				Ambient = new Color42(DefaultColors.isx);
+				Ambient = new Color42(DefaultColors.DarkGray);
 			}
 			if (Diffuse == null)
 			{
-				Diffuse = new Color42(DefaultColors.iso);
+				Diffuse = new Color42(DefaultColors.White);
 			}
 			if (Specular == null)
 			{
-				Specular = new Color42(DefaultColors.iso);
+				Specular = new Color42(DefaultColors.White);
 			}
 			if (Emission == null)
 			{
-				Emission = new Color42(DefaultColors.isj);
+				Emission = new Color42(DefaultColors.Black);
 			}
 			this.ambient = new Color42(Ambient);
 			this.diffuse = new Color42(Diffuse);
@@ -168,27 +207,27 @@ namespace Engine.Resources
 			this.lightingWasEnabled = SharedResources.Lights.Enabled;
 			if (this.lightingWasEnabled && !this.LightingEnabled)
 			{
-				SharedResources.Lights.__ned25991b02ca84473313eae6();
+				SharedResources.Lights.Disable();
 			}
 			// Checked after the possible switch-off, so a material with LightingEnabled false
 			// takes the unlit path.
 			if (SharedResources.Lights.Enabled)
 			{
-				SharedResources.Cameras.__nfbd6080ad75bb41a60ffb58b(this.ambient, this.diffuse, this.specular, this.emission, this.shininess);
-				SharedResources.Cameras.__nf53c8a1e3b1703df82417ad9(this.diffuse.Red, this.diffuse.Green, this.diffuse.Blue, this.diffuse.Alpha * alpha);
+				SharedResources.Cameras.SetMaterial(this.ambient, this.diffuse, this.specular, this.emission, this.shininess);
+				SharedResources.Cameras.SetColor4(this.diffuse.Red, this.diffuse.Green, this.diffuse.Blue, this.diffuse.Alpha * alpha);
 				// Blending also turns on when any of the four colour alphas lowers the sum below
 				// 4; a diffuse alpha of 0.5 gives 3.5.
 				if (useBlending || this.diffuse.Alpha + this.ambient.Alpha + this.specular.Alpha + this.emission.Alpha < 4f)
 				{
-					SharedResources.Cameras.__n1eddefb8bb619a02b7e40630(true, this.SrcBlend, this.DstBlend);
+					SharedResources.Cameras.SetBlendChannels(true, this.SrcBlend, this.DstBlend);
 				}
 				return;
 			}
-			SharedResources.Cameras.__nf53c8a1e3b1703df82417ad9(this.diffuse.Red, this.diffuse.Green, this.diffuse.Blue, this.diffuse.Alpha * alpha);
+			SharedResources.Cameras.SetColor4(this.diffuse.Red, this.diffuse.Green, this.diffuse.Blue, this.diffuse.Alpha * alpha);
 			// On this path a fade alpha below 1 does not by itself enable blending.
 			if (this.diffuse.Alpha < 1f || this.Blended)
 			{
-				SharedResources.Cameras.__n1eddefb8bb619a02b7e40630(true, this.SrcBlend, this.DstBlend);
+				SharedResources.Cameras.SetBlendChannels(true, this.SrcBlend, this.DstBlend);
 			}
 		}
 
@@ -197,27 +236,27 @@ namespace Engine.Resources
 			base.RestoreState();
 			// Blending is always switched off and the factors are reset to the field defaults
 			// ner/nes.
-			SharedResources.Cameras.__n1eddefb8bb619a02b7e40630(false, ChannelIndex.ner, ChannelIndex.nes);
+			SharedResources.Cameras.SetBlendChannels(false, ChannelIndex.Blue, ChannelIndex.Alpha);
 			if (!this.LightingEnabled && this.lightingWasEnabled)
 			{
-				// Lighting comes back only if this material switched it off and ava is set.
-				if (Animation.AnimationSettings.ava)
+				// Lighting comes back only if this material switched it off and Lighting is set.
+				if (Animation.AnimationSettings.Lighting)
 				{
-					SharedResources.Lights.__n440d2e6af95393a33f0feebe();
+					SharedResources.Lights.Enable();
 				}
 			}
 		}
 
 		public override Animation.ahz.PropertyAnimation CreateAnimation(int duration, int param1 = 0, int param2 = 0)
 		{
-			// All three animation builders target the Diffuse property and never loop; only the kw
+			// All three animation builders target the Diffuse property and never loop; only the fade
 			// call differs.
 			Animation.ahz.PropertyAnimation animation = new Animation.ahz.PropertyAnimation(this, "Diffuse", duration, 60.0)
 			{
 				Looping = false,
 				Wrapable = false
 			};
-			animation.kwl(duration, param1, param2);
+			animation.FadeIn(duration, param1, param2);
 			return animation;
 		}
 
@@ -228,7 +267,7 @@ namespace Engine.Resources
 				Looping = false,
 				Wrapable = false
 			};
-			animation.kwm(duration, param1, param2);
+			animation.FadeOut(duration, param1, param2);
 			return animation;
 		}
 
@@ -239,7 +278,7 @@ namespace Engine.Resources
 				Looping = false,
 				Wrapable = false
 			};
-			animation.kwn(duration, color, param1, param2);
+			animation.FadeTo(duration, color, param1, param2);
 			return animation;
 		}
 	}

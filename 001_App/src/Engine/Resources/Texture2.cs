@@ -36,7 +36,7 @@ namespace Engine.Resources
 			Add();
 		}
 
-		public Texture2(PELRIVIK.Core.Mipmapping Mipmaps, bool Repeating, params TextureSource[] Source)
+		public Texture2(PELRIVIK.Core.Mipmapping Mipmaps, bool Repeating, params HeightMap[] Source)
 		{
 			this.mipmapping = Mipmaps;
 			this.repeating = Repeating;
@@ -48,7 +48,7 @@ namespace Engine.Resources
 		/// The chained constructor has already registered this texture, so this Add returns early
 		/// because isRegistered is set.
 		/// </summary>
-		public Texture2(params TextureSource[] Source)
+		public Texture2(params HeightMap[] Source)
 			: this(PELRIVIK.Core.Mipmapping.Linear, false, Source)
 		{
 			Add();
@@ -140,7 +140,7 @@ namespace Engine.Resources
 
 		private IDrawable drawable;
 		private string[] fileNames; // filenames
-		private TextureSource[] pendingSources; // for pregenerated, no filename, direct bitmap from whatever source
+		private HeightMap[] pendingSources; // for pregenerated, no filename, direct bitmap from whatever source
 		private bool uploaded = false;
 #endregion
 #region ctors
@@ -211,7 +211,7 @@ namespace Engine.Resources
 #region tex
 		public Texture2(ElementWrapper element)
 		{
-			element.Attach(this);
+			element.ApplyTo(this);
 		}
 
 		public static Texture2 Load(params string[] fileNames)
@@ -283,7 +283,7 @@ namespace Engine.Resources
 		/// <summary>
 		/// Sources are not cached by name, so every call creates a new texture.
 		/// </summary>
-		public static Texture2 CreateFromSources(params TextureSource[] sources)
+		public static Texture2 CreateFromSources(params HeightMap[] sources)
 		{
 			if (sources.Length > 0)
 			{
@@ -308,15 +308,15 @@ namespace Engine.Resources
 		{
 			bool goodtexture = false;
 			int count = 0;
-			TextureSource source;
+			HeightMap source;
 			bool hasSizeAndType = false;
 			int lastWidth = 0;
 			int lastHeight = 0;
-			List<TextureSource> sources = new List<TextureSource>();
+			List<HeightMap> sources = new List<HeightMap>();
 			foreach (string texdef in this.fileNames)
 			{
 				string fileName = texdef;
-				source = new TextureSource(fileName);
+				source = new HeightMap(fileName);
 				goodtexture = true;
 				if (source != null)
 				{
@@ -348,7 +348,7 @@ namespace Engine.Resources
 				this.UploadSources(sources.ToArray());
 				this.depth = sources.Count;
 
-				foreach (TextureSource loaded in sources)
+				foreach (HeightMap loaded in sources)
 				{
 					loaded.Dispose();
 				}
@@ -362,7 +362,7 @@ namespace Engine.Resources
 		/// Upload pixels already in memory
 		/// </summary>
 		/// <param name="sources"></param>
-		public void UploadSources(params TextureSource[] sources)
+		public void UploadSources(params HeightMap[] sources)
 		{
 			if (string.IsNullOrEmpty(this.Name))
 				this.Name = Path.GetFileName(sources[0].Name);

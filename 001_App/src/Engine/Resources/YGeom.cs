@@ -117,9 +117,9 @@ namespace Engine.Resources
             {
                 var
                 e = new App.Geometry.Vector3();
-                e.ValueX = a.ReadDouble();
-                e.ValueY = a.ReadDouble();
-                e.ValueZ = a.ReadDouble();
+                e.X = a.ReadDouble();
+                e.Y = a.ReadDouble();
+                e.Z = a.ReadDouble();
 
                 normals.Add(e);
             }
@@ -138,9 +138,9 @@ namespace Engine.Resources
             {
                 var
                 e = new App.Geometry.Vector3();
-                e.ValueX = a.ReadDouble();
-                e.ValueY = a.ReadDouble();
-                e.ValueZ = a.ReadDouble();
+                e.X = a.ReadDouble();
+                e.Y = a.ReadDouble();
+                e.Z = a.ReadDouble();
                 e.GroupId = a.ReadInt32();
 
                 vertices.Add(e);
@@ -270,9 +270,9 @@ namespace Engine.Resources
             w in vertices)
             {
                 c = w;
-                a.Write(c.ValueX);
-                a.Write(c.ValueY);
-                a.Write(c.ValueZ);
+                a.Write(c.X);
+                a.Write(c.Y);
+                a.Write(c.Z);
                 a.Write(c.GroupId);
             }
 
@@ -282,9 +282,9 @@ namespace Engine.Resources
             foreach (var
             e in normals)
             {
-                a.Write(e.ValueX);
-                a.Write(e.ValueY);
-                a.Write(e.ValueZ);
+                a.Write(e.X);
+                a.Write(e.Y);
+                a.Write(e.Z);
             }
 
             // With b false the texture coordinate section is left out. A reader of that block

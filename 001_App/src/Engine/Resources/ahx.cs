@@ -9,7 +9,7 @@ using Quad = Primitives.Shapes.Quad;
 
 namespace Engine.Resources
 {
-internal class RenderState
+internal partial class RenderState
 {
 	private bool shadowMap;
 	private Matrix4 generationProjection = null;
@@ -20,7 +20,7 @@ internal class RenderState
 	private BufferUsage generation = BufferUsage.Particle;
 	private Texture2 texture;
 	private bool wrapU, wrapV, wrapR, repeat;
-	public RenderState(ElementWrapper wrapper) { wrapper.ird(this); }
+	public RenderState(ElementWrapper wrapper) { wrapper.ApplyTo(this); }
 	/// <summary>
 	/// Copies only the texture, the generation mode and the four wrap flags.
 	/// </summary>
@@ -38,7 +38,7 @@ internal class RenderState
 	public bool WrapU { get { return wrapU; } set { wrapU = value; } }
 	public bool WrapV { get { return wrapV; } set { wrapV = value; } }
 	public RenderState(Texture2 Texture) { texture = Texture; }
-	public RenderState(Texture2 Texture, Animation.aiq Lens = null, CoordinatePrimitive2 Model = null)
+	public RenderState(Texture2 Texture, Animation.Lens Lens = null, CoordinatePrimitive2 Model = null)
 	{
 		this.texture = Texture;
 		// Both arguments are evaluated ('&' does not short-circuit), and generation mode is
@@ -48,8 +48,8 @@ internal class RenderState
 		{
 			this.generation = BufferUsage.Generation;
 			this.wrapU = this.wrapV = this.wrapR = this.repeat = true;
-			this.GenerationProjection = Lens.__nb3c9f37162746bd4d331ef49(-1, -1, 1, 1);
-			this.GenerationModel = Model.__n1048c4955291b55d738b0df0();
+			this.GenerationProjection = Lens.GetProjection(-1, -1, 1, 1);
+			this.GenerationModel = Model.ToMatrix();
 		}
 	}
 	public RenderState(Texture2 Texture, BufferUsage Generation, bool S = true, bool T = true, bool R = false, bool Q = false)
@@ -65,7 +65,7 @@ internal class RenderState
 	/// Does nothing without a texture. With ShadowMap set, the extra texture call and its
 	/// shared-texture step run before the mipmap step, which always runs.
 	/// </summary>
-	public virtual void __n28528120e291890841b2beba(int unit) { if (texture != null) { if (shadowMap) { texture.hkb(unit); SharedResources.Textures.__n3fd939a2d177ffe27991b64f(); } texture.GenerateMipmaps(unit); SharedResources.Textures.__nb1d5f09a8535a26eb8d39bd6(); } }
+	public virtual void Unbind(int unit) { if (texture != null) { if (shadowMap) { texture.Bind(unit); SharedResources.Textures.DisableShadowCompare(); } texture.GenerateMipmaps(unit); SharedResources.Textures.ResetTextureMatrix(); } }
 }
 internal class PassthroughEffect : TexCoord
 {
@@ -118,7 +118,7 @@ namespace Tracking
 			// Carriage returns become '|' while line feeds stay. A thread with no name is shown as
 			// "{} ".
 			message = message.Replace('\r', '|');
-			if (EngineFlags.jyw)
+			if (EngineFlags.ConsoleLogging)
 				Console.WriteLine(message);
 		}
 		[System.Diagnostics.Conditional("DEBUG")]
@@ -237,7 +237,7 @@ namespace Effects
 		public double Age { get { return age; } set { age = value; } }
 		public Particle(Vector3 Position, Vector3 Direction, double Size, bool FadeOut = false, bool Aging = false, double Age = 0, double SizeChange = 0, double SpeedChange = 0, Color42 ParticleColor = null, int Frame = 0, double FrameStep = 0)
 		{
-			ParticleColor = ParticleColor ?? DefaultColors.iso;
+			ParticleColor = ParticleColor ?? DefaultColors.White;
 			aging = Aging;
 			age = Age;
 			this.fadeOut = FadeOut;
@@ -260,9 +260,9 @@ namespace Effects
 			// Growth compounds per call. For example, sizeChange -0.5 with elapsed 0.1 scales
 			// halfSize by 0.95. A factor at or below zero collapses or inverts the size.
 			halfSize *= (1 + sizeChange * elapsed);
-			direction = Vector3.aso(direction, (1 + speedChange * elapsed));
+			direction = Vector3.Multiply(direction, (1 + speedChange * elapsed));
 			if (position != null & direction != null)
-				position = Vector3.ask(position, Vector3.aso(direction, elapsed));
+				position = Vector3.Add(position, Vector3.Multiply(direction, elapsed));
 			framePosition += frameStep * elapsed;
 			// Wrapping resets to the first frame instead of carrying the overshoot, and a negative
 			// step wraps to the last frame.
@@ -279,15 +279,15 @@ namespace Effects
 		}
 		public virtual void Draw(RenderBuffer buffer, Vector3 right, Vector3 up)
 		{
-			Vector3 scaledRight = Vector3.aso(right, halfSize);
-			Vector3 scaledUp = Vector3.aso(up, halfSize);
+			Vector3 scaledRight = Vector3.Multiply(right, halfSize);
+			Vector3 scaledUp = Vector3.Multiply(up, halfSize);
 			Margins tile;
 			tile = this.emitter.grid[frame];
 			buffer.AddQuad(
-				Vector3.asm(Vector3.asm(position, scaledRight), scaledUp),
-				Vector3.asm(Vector3.ask(position, scaledRight), scaledUp),
-				Vector3.ask(Vector3.ask(position, scaledRight), scaledUp),
-				Vector3.ask(Vector3.asm(position, scaledRight), scaledUp),
+				Vector3.Subtract(Vector3.Subtract(position, scaledRight), scaledUp),
+				Vector3.Subtract(Vector3.Add(position, scaledRight), scaledUp),
+				Vector3.Add(Vector3.Add(position, scaledRight), scaledUp),
+				Vector3.Add(Vector3.Subtract(position, scaledRight), scaledUp),
 				(float)tile.Left, (float)tile.Bottom, (float)tile.Right, (float)tile.Top,
 				null
 			);
@@ -364,8 +364,8 @@ namespace Effects
 		public int Count { get { return particles.Count; } }
 		public void SetAxes(Trajectory trajectory)
 		{
-			horizontalAxis = trajectory.jmp().ata();
-			verticalAxis = trajectory.jmq().ata();
+			horizontalAxis = trajectory.GetRight().Normalized();
+			verticalAxis = trajectory.GetUp().Normalized();
 		}
 		public void ClearParticles()
 		{
@@ -379,7 +379,7 @@ namespace Effects
 			this.particles = null;
 			base.Dispose();
 		}
-		public bool __n5dc30ebcd1d7cbada404e261(Canvas canvas, double elapsed)
+		public override bool Animate(Canvas canvas, double elapsed)
 		{
 			// FrameRate scales simulated time. For example, FrameRate 2 turns 0.016 into 0.032.
 			elapsed *= FrameRate;
@@ -397,7 +397,7 @@ namespace Effects
 		public void __n4c3b28f2cc627a3dbbe34bec()
 		{ }
 	}
-	internal class SkyboxCube : Animation.cp
+	internal class SkyboxCube : Animation.NodeGroup
 	{
 		private Quad front;
 		private Quad back;
@@ -419,19 +419,19 @@ namespace Effects
 			face.Material.DepthAffected = false;
 			face.Material.DepthAffecting = false;
 			face.Material.CullFace = false;
-			awl(true, new ICoordinateHolder[] { face });
+			SetStatic(true, new ICoordinateHolder[] { face });
 			this.Add(new Canvas2[] { face });
 			this.faces.Add(face);
 		}
 		public void AddFrames(int first, int last = 0)
 		{
 			foreach (Quad face in this.faces)
-				this.Add(new Canvas2[] { face.Material.__nf1f6556a8a7bb9fb4edd38e0(first, last, 0) });
+				this.Add(new Canvas2[] { face.Material.CreateAnimation(first, last, 0) });
 		}
 		public void AddFramesAlt(int first, int last = 0)
 		{
 			foreach (Quad face in this.faces)
-				this.Add(new Canvas2[] { face.Material.__n3a74ba665065c3ee3cd83cb3(first, last, 0) });
+				this.Add(new Canvas2[] { face.Material.CreateStaticAnimation(first, last, 0) });
 		}
 		/// <summary>
 		/// Every "*" in the pattern is replaced. For example, "sky_*.png" gives "sky_front5.png". A
@@ -467,10 +467,10 @@ namespace Effects
 }
 namespace Input3
 {
-	internal class IconPanel : gs
+	internal class IconPanel : Border
 	{
-		private ace icon;
-		public ace Icon { get { return icon; } set { icon = value; } }
+		private Icon icon;
+		public Icon Icon { get { return icon; } set { icon = value; } }
 		private Margins textureMap;
 		private Margins iconMap;
 		public static List<IconPanel> CreateIcons(string Path, TileGrid atlas)
@@ -487,27 +487,27 @@ namespace Input3
 			}
 			return panels;
 		}
-		public IconPanel(ElementWrapper wrapper) { wrapper.ird(this); }
+		public IconPanel(ElementWrapper wrapper) { wrapper.ApplyTo(this); }
 		public IconPanel() { }
-		public IconPanel(ace Icon) { this.icon = Icon; }
+		public IconPanel(Icon Icon) { this.icon = Icon; }
 		public IconPanel(Margins TextureMap, double ContentArea = 0, double TextArea = 0) : base(new Margins(ContentArea), new Margins(TextArea)) { this.textureMap = TextureMap; }
-		public IconPanel(ace Icon, Margins ContentArea, Margins TextArea) : base(ContentArea, TextArea) { this.icon = Icon; }
-		public IconPanel(ace Icon, double ContentArea, double TextArea) : base(new Margins(ContentArea), new Margins(TextArea)) { this.icon = Icon; }
+		public IconPanel(Icon Icon, Margins ContentArea, Margins TextArea) : base(ContentArea, TextArea) { this.icon = Icon; }
+		public IconPanel(Icon Icon, double ContentArea, double TextArea) : base(new Margins(ContentArea), new Margins(TextArea)) { this.icon = Icon; }
 		public IconPanel(Margins ContentArea, Margins TextArea) : base(ContentArea, TextArea) {  }
 		public IconPanel(double ContentArea, double TextArea) : base(new Margins(ContentArea), new Margins(TextArea)) {  }
 	}
-	internal class PlainPanel : gs
+	internal class PlainPanel : Border
 	{
 		public PlainPanel() { }
-		public PlainPanel(ElementWrapper wrapper) { wrapper.ird(this); }
+		public PlainPanel(ElementWrapper wrapper) { wrapper.ApplyTo(this); }
 		public PlainPanel(Margins ContentArea, Margins TextArea) : base(ContentArea, TextArea) { }
 		public PlainPanel(double ContentArea, double TextArea) : base(new Margins(ContentArea), new Margins(TextArea)) { }
 	}
-	internal class MiddleCellPanel : gs
+	internal class MiddleCellPanel : Border
 	{
 		private Margins middleCell;
 		private Margins middleTexture;
-		public MiddleCellPanel(ElementWrapper wrapper) { wrapper.ird(this); }
+		public MiddleCellPanel(ElementWrapper wrapper) { wrapper.ApplyTo(this); }
 		/// <summary>
 		/// ContentArea sets both base margins; MiddleTex stays null.
 		/// </summary>
@@ -522,30 +522,30 @@ namespace Input3
 			middleTexture = MiddleTex;
 		}
 	}
-	internal class IconMiddlePanel : gs
+	internal class IconMiddlePanel : Border
 	{
-		private ace icon;
-		public ace Icon { get { return icon; } set { icon = value; } }
+		private Icon icon;
+		public Icon Icon { get { return icon; } set { icon = value; } }
 		private Margins middleCell, middleTexture, extraCell1, extraCell2, extraCell3;
-		public IconMiddlePanel(ElementWrapper wrapper) { wrapper.ird(this); }
+		public IconMiddlePanel(ElementWrapper wrapper) { wrapper.ApplyTo(this); }
 		public IconMiddlePanel(double ContentArea, double MiddleCell) : base(new Margins(ContentArea), new Margins(ContentArea)) { this.middleCell = new Margins(MiddleCell); this.middleTexture = null; }
-		public IconMiddlePanel(ace Icon, double ContentArea, double MiddleCell) : base(new Margins(ContentArea), new Margins(ContentArea)) { this.middleCell = new Margins(MiddleCell); this.middleTexture = null; this.icon = Icon; }
+		public IconMiddlePanel(Icon Icon, double ContentArea, double MiddleCell) : base(new Margins(ContentArea), new Margins(ContentArea)) { this.middleCell = new Margins(MiddleCell); this.middleTexture = null; this.icon = Icon; }
 		public IconMiddlePanel(Margins ContentArea, Margins TextArea, Margins MiddleCell, Margins MiddleTex = null) : base(ContentArea, TextArea) { this.middleCell = MiddleCell; this.middleTexture = MiddleTex; }
 	}
-	internal class TextPanel : gs
+	internal class TextPanel : Border
 	{
 		public TextPanel() { }
-		public TextPanel(ElementWrapper wrapper) { wrapper.ird(this); }
+		public TextPanel(ElementWrapper wrapper) { wrapper.ApplyTo(this); }
 		public TextPanel(Margins ContentArea, Margins TextArea) : base(ContentArea, TextArea) { }
 		public TextPanel(double ContentArea, double TextArea) : base(new Margins(ContentArea), new Margins(TextArea)) { }
 	}
-	internal class HorizontalSpan : gs
+	internal class HorizontalSpan : Border
 	{
 		private double left;
 		private double right;
 		private double leftTexture;
 		private double rightTexture;
-		public HorizontalSpan(ElementWrapper wrapper) { wrapper.ird(this); }
+		public HorizontalSpan(ElementWrapper wrapper) { wrapper.ApplyTo(this); }
 		public double Left { get { return left; } set { left = value; } }
 		public double Right { get { return right; } set { right = value; } }
 		/// <summary>

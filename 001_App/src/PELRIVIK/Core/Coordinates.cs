@@ -94,7 +94,7 @@ namespace PELRIVIK.Core
 		{
 			if (this.primitive == null)
 			{
-				return App.Geometry.Matrix4.jim();
+				return App.Geometry.Matrix4.Identity();
 			}
 			if (this.cachedMatrix != null)
 			{
@@ -135,7 +135,7 @@ namespace PELRIVIK.Core
 				}
 				return matrix;
 			}
-			return App.Geometry.Matrix4.jim();
+			return App.Geometry.Matrix4.Identity();
 		}
 
 		public bool Static
@@ -238,9 +238,9 @@ namespace PELRIVIK.Core
 				}
 				if (this.primitive is App.Geometry.Vector3)
 				{
-					((App.Geometry.Vector3)this.primitive).ari = value.ari;
-					((App.Geometry.Vector3)this.primitive).arj = value.arj;
-					((App.Geometry.Vector3)this.primitive).ark = value.ark;
+					((App.Geometry.Vector3)this.primitive).X = value.X;
+					((App.Geometry.Vector3)this.primitive).Y = value.Y;
+					((App.Geometry.Vector3)this.primitive).Z = value.Z;
 				}
 			}
 		}
@@ -408,7 +408,7 @@ namespace PELRIVIK.Core
 		{
 			int frames = (int)Math.Ceiling(seconds * 30.0);
 			Animation.Tween tween = this.CreateTween(frames, 30);
-			tween.__n0d396d62922ca363cda080b0(looping, looping, frames, points);
+			tween.SetPath(looping, looping, frames, points);
 			return tween;
 		}
 
@@ -416,7 +416,7 @@ namespace PELRIVIK.Core
 		{
 			int frames = (int)Math.Ceiling(seconds * 30.0);
 			Animation.Tween tween = this.CreateTween(frames, 30);
-			tween.__n066759b3c63ae5b820f857b4(frames, target);
+			tween.MoveTo(frames, target);
 			tween.Looping = looping;
 			// Wrapable is always off here, whatever looping is.
 			tween.Wrapable = false;
@@ -427,7 +427,7 @@ namespace PELRIVIK.Core
 		{
 			int frames = (int)Math.Ceiling(seconds * 30.0);
 			Animation.Tween tween = this.CreateTween(frames, 30);
-			tween.__naa77f9e1de3656eeb5052242(frames, easing, points);
+			tween.Follow(frames, easing, points);
 			tween.Looping = looping;
 			tween.Wrapable = false;
 			return tween;

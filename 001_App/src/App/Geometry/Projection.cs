@@ -1,0 +1,12 @@
+namespace App.Geometry
+{
+	/// <summary>
+	/// The polygon faces a ShadeMode applies to.
+	/// </summary>
+	public enum Projection
+	{
+		FrontAndBack,
+		Front,
+		Back
+	}
+}

@@ -1,0 +1,5 @@
+namespace Cells {
+    internal class Cell
+    {
+    }
+}

@@ -1,0 +1,5 @@
+namespace Cells {
+    internal abstract class CellNode<TPositioned, TCell> where TPositioned : IPositioned where TCell : CellNode<TPositioned, TCell>, new()
+    {
+    }
+}

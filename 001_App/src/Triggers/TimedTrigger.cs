@@ -1,0 +1,5 @@
+namespace Triggers {
+    internal class TimedTrigger
+    {
+    }
+}
