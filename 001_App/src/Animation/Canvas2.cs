@@ -197,8 +197,9 @@ namespace Animation
 
 		/// <summary>
 		/// Tests the ray against bounds given in the node's own space (world maps it to world
-		/// space) and adds the hit, with the face BoundingBox.IntersectRay reports and the
-		/// distance from the ray's start. Only the part of the ray between its two points counts.
+		/// space) and adds the hit, with the face the ray enters by (Inside when it starts in the
+		/// bounds) and the distance from the ray's start. Only the part of the ray between its two
+		/// points counts.
 		/// </summary>
 		protected void HitTestBounds(BoundingBox bounds, Segment ray, Matrix4 world, List<HitInfo> hits)
 		{
@@ -219,12 +220,13 @@ namespace Animation
 			}
 			Vector3 start = Transform(inverse, ray.Vector1);
 			Vector3 end = Transform(inverse, ray.Vector2);
-			BoundingBox.BoxFace face = bounds.IntersectRay(new Segment(start, end));
-			if (face == BoundingBox.BoxFace.None)
-			{
-				return;
-			}
-			// Slab test for where the segment enters the box: 0 at the start, 1 at the end.
+			// Slab test for where the segment enters the box: 0 at the start, 1 at the end. The face
+			// is that of the slab entered last. BoundingBox.IntersectRay is not used for it: it
+			// tests its plane hits against the box exactly, so a hit rounded just outside the near
+			// face gives the far one.
+			BoundingBox.BoxFace face = BoundingBox.BoxFace.Inside;
+			BoundingBox.BoxFace[] minFaces = new BoundingBox.BoxFace[] { BoundingBox.BoxFace.Left, BoundingBox.BoxFace.Bottom, BoundingBox.BoxFace.Back };
+			BoundingBox.BoxFace[] maxFaces = new BoundingBox.BoxFace[] { BoundingBox.BoxFace.Right, BoundingBox.BoxFace.Top, BoundingBox.BoxFace.Front };
 			double enter = 0d;
 			double leave = 1d;
 			double[] from = new double[] { start.X, start.Y, start.Z };
@@ -250,7 +252,11 @@ namespace Animation
 					near = far;
 					far = swap;
 				}
-				enter = Math.Max(enter, near);
+				if (near > enter)
+				{
+					enter = near;
+					face = delta > 0d ? minFaces[axis] : maxFaces[axis];
+				}
 				leave = Math.Min(leave, far);
 				if (enter > leave)
 				{

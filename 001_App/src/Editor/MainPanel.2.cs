@@ -140,6 +140,17 @@ namespace Editor
 			}
 		}
 
+		/// <summary>
+		/// After a change of a model's properties: places it again and computes the supports anew.
+		/// </summary>
+		internal void RefreshModel(tangible.Melvivio.Scene.Model model)
+		{
+			supportIndex.Clear(false);
+			indexValid = false;
+			SelectModel(model, true, true);
+			Render3DModelResults(false);
+		}
+
 		#endregion
 
 		#region Input
@@ -338,6 +349,13 @@ namespace Editor
 		/// </summary>
 		private void RenderSliceAt(double z, byte[] target)
 		{
+			// Below and above the models the cut is empty.
+			App.Geometry.BoundingBox models = modelsGroup.AABB;
+			if (modelsGroup.Count == 0 || z < models.BottomLeft.Z || z > models.TopRight.Z)
+			{
+				Array.Clear(target, 0, target.Length);
+				return;
+			}
 			bool modelsVisible = modelsGroup.Visible;
 			bool surfaceVisible = sliceSurface.Visible;
 			tangible.Melvivio.Scene.Model selected = selectedModel;
@@ -382,8 +400,9 @@ namespace Editor
 			int width = Encoding.ModelDefaults.ResolutionX, height = Encoding.ModelDefaults.ResolutionY;
 			supportHeights = new Segmentation.Vector2D[width, height];
 			List<string> generators = new List<string>();
+			// Supports hold up elevated models, which stand SmartSupportElevation above the floor.
 			foreach (tangible.Melvivio.Scene.Model model in modelsGroup)
-				if (model.Properties.Elevated)
+				if (model.Properties.Elevated && tangible.Melvivio.Properties.Settings.Default.SmartSupportElevation > 0)
 					foreach (string name in model.Properties.SupportGenerators)
 						if (!generators.Contains(name)) generators.Add(name);
 			if (generators.Count > 0)

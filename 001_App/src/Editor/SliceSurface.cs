@@ -210,8 +210,12 @@ namespace Editor {
 			SharedResources.ImageSet.Clear(true, true, false, true);
 			Canvas target = new Canvas(this, Matrix4.Identity(), null);
 			target.KeepViewport = true;
+			// Hidden models are still cut.
+			bool modelsVisible = modelList.Visible;
+			modelList.Visible = true;
 			RenderStencil(target);
 			RenderSlice(target);
+			modelList.Visible = modelsVisible;
 			SharedResources.Materials.ResolveFramebuffer(framebuffer);
 		}
 

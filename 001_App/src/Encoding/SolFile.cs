@@ -35,13 +35,13 @@ namespace Encoding {
 					writer.Write(System.Text.Encoding.ASCII.GetBytes(Magic), 0, 3);
 					// Each version part is stored in one byte, so parts must be 0–255.
 					writer.Write(new byte[] { (byte)FormatVersion.Major, (byte)FormatVersion.Minor, (byte)FormatVersion.Build, (byte)FormatVersion.Revision }, 0, 4);
-					writer.Write(bdh());
+					writer.Write(HeaderXml());
 
 					foreach (object item in models) {
 						Model model = item as Model;
 						if (model != null) {
-							writer.Write(bdg(model));
-							if (model.atp.Count > 0) model.atp[0].Save(writer, false);
+							writer.Write(ModelXml(model));
+							if (model.Sources.Count > 0) ((ObjGeometry)model.Sources[0]).Save(writer, false);
 						}
 					}
 
@@ -72,7 +72,7 @@ namespace Encoding {
 					if (v > FormatVersion)
 						throw (new Exception("Unknown File Version!"));
 
-					bdi(reader.ReadString());
+					ReadHeader(reader.ReadString());
 
 					// This ends only through an exception. End of stream is the normal exit. Any
 					// other error is also swallowed, which keeps models added so far.
@@ -103,13 +103,12 @@ namespace Encoding {
 						position.LoadXml(doc.SelectSingleNode("//position") as XmlElement);
 						model.Coordinates = PELRIVIK.Core.Coordinates.Create(position);
 
-						yd geometry;
+						EntityInstance geometry;
 						// Mesh bytes are read only when the model has no geometry yet.
-						if (model.atr.Count == 0) {
-							geometry = model.aua(model.Name);
-							(geometry as ObjGeometry).ReadStream(reader);
-							model.aqt(); }
-						else geometry = model.atr[0];
+						if (model.Instances.Count == 0) {
+							geometry = model.CreateGeometry(model.Name);
+							(geometry as ObjGeometry).ReadStream(reader); }
+						else geometry = model.Instances[0];
 
 						Pose pose = new Pose();
 						pose.RotateFirst = true;
@@ -117,19 +116,16 @@ namespace Encoding {
 						geometry.Coordinates = PELRIVIK.Core.Coordinates.Create(pose);
 						geometry.Material = model.Material;
 						models.Add(new Canvas2[] { model });
-						if (model.atq.Count == 0)
-							model.__n1b258f04b6e46508d706398d(new Canvas(null, Matrix4.Identity(), null) { Viewport = new System.Drawing.Rectangle(0, 0, 0, 0) });
+						if (model.Links.Count == 0)
+							model.Render(new Canvas(null, Matrix4.Identity(), null) { Viewport = new System.Drawing.Rectangle(0, 0, 0, 0) });
 						else {
 							// Source scale is forced to 1 for this call and restored after it.
-							Vector3 scale = model.atq[0].SourceEntity.Scale; model.atq[0].SourceEntity.Scale = new Vector3(1d);
-							model.__n1b258f04b6e46508d706398d(new Canvas(null, Matrix4.Identity(), null) { Viewport = new System.Drawing.Rectangle(0, 0, 0, 0) });
-							model.atq[0].SourceEntity.Scale = scale; }
+							Vector3 scale = model.Links[0].SourceEntity.Scale; model.Links[0].SourceEntity.Scale = new Vector3(1d);
+							model.Render(new Canvas(null, Matrix4.Identity(), null) { Viewport = new System.Drawing.Rectangle(0, 0, 0, 0) });
+							model.Links[0].SourceEntity.Scale = scale; }
 						// Invariant culture keeps '.' as the decimal separator. One value sets a
 						// uniform scale.
 						geometry.Scale = new Vector3(Double.Parse(doc.SelectSingleNode("//scale").InnerText, System.Globalization.CultureInfo.InvariantCulture));
-						geometry.haw();
-						model.auq();
-						model.arc();
 					}
 
 					} catch (EndOfStreamException) {

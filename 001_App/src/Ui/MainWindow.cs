@@ -18,6 +18,13 @@ namespace Ui
 		private ToolStripMenuItem hideModelsItem;
 		private ToolStripMenuItem orthographicItem;
 		private ToolStripMenuItem perspectiveItem;
+		private ToolStripMenuItem recentItem;
+		private ToolStripMenuItem modelItem;
+		private ToolStripMenuItem elevatedItem;
+		private ToolStripMenuItem basePlateItem;
+		private ToolStripMenuItem generatorsItem;
+		private ToolStripStatusLabel statusLabel = new ToolStripStatusLabel();
+		private ToolStripProgressBar progressBar = new ToolStripProgressBar();
 
 		public MainWindow(Editor.MainPanel panel)
 		{
@@ -25,9 +32,19 @@ namespace Ui
 			this.panel = panel;
 			Text = "Melvivio Studio";
 			Width = 640;
-			Height = 120;
+			Height = 140;
 
 			MenuStrip menu = new MenuStrip();
+			ToolStripMenuItem file = new ToolStripMenuItem("File");
+			AddItem(file, "Open...", Keys.Control | Keys.O, () => panel.LoadModels());
+			recentItem = new ToolStripMenuItem("Recent files");
+			recentItem.DropDownItems.Add(new ToolStripMenuItem("(none)"));
+			recentItem.DropDownOpening += (sender, args) => ListRecentFiles();
+			file.DropDownItems.Add(recentItem);
+			file.DropDownItems.Add(new ToolStripSeparator());
+			AddItem(file, "Export...", Keys.Control | Keys.E, panel.ExportSlices);
+			file.DropDownItems.Add(new ToolStripSeparator());
+			file.DropDownItems.Add(new ToolStripMenuItem("Exit", null, (sender, args) => Close()));
 			ToolStripMenuItem view = new ToolStripMenuItem("View");
 			slicingItem = AddItem(view, "Slicing", Keys.F6, () => panel.Slicing = !panel.Slicing);
 			slicing3DItem = AddItem(view, "3D slicing", Keys.F7, () => panel.Slicing3D = !panel.Slicing3D);
@@ -41,15 +58,82 @@ namespace Ui
 			ToolStripMenuItem models = new ToolStripMenuItem("Models");
 			AddItem(models, "Show all models", Keys.None, panel.ShowAllModels);
 			AddItem(models, "Clear all models", Keys.None, panel.ClearAllModels);
+			modelItem = new ToolStripMenuItem("Model") { Enabled = false };
+			elevatedItem = AddItem(modelItem, "Elevated", Keys.None, () => ChangeModel((properties) => properties.Elevated = !properties.Elevated));
+			basePlateItem = AddItem(modelItem, "Base plate", Keys.None, () => ChangeModel((properties) => properties.HasBasePlate = !properties.HasBasePlate));
+			generatorsItem = new ToolStripMenuItem("Support generator");
+			foreach (string name in Segmentation.ProviderRegistry.GetNames())
+			{
+				string generator = name;
+				AddItem(generatorsItem, generator, Keys.None, () => ChangeModel((properties) =>
+				{
+					if (!properties.SupportGenerators.Remove(generator))
+						properties.SupportGenerators.Add(generator);
+				}));
+			}
+			modelItem.DropDownItems.Add(generatorsItem);
+			menu.Items.Add(file);
 			menu.Items.Add(view);
 			menu.Items.Add(models);
+			menu.Items.Add(modelItem);
 			MainMenuStrip = menu;
+			StatusStrip status = new StatusStrip();
+			status.Items.Add(progressBar);
+			status.Items.Add(statusLabel);
+			Controls.Add(status);
 			Controls.Add(menu);
 
 			// The panel raises these on the GL thread; the check marks follow on this one.
 			panel.SlicingChanged += (value) => App.Geometry.SharedResources.ModelSet.Post(() => slicingItem.Checked = value);
 			panel.Slicing3DChanged += (value) => App.Geometry.SharedResources.ModelSet.Post(() => slicing3DItem.Checked = value);
 			panel.HideModelChanged += (value) => App.Geometry.SharedResources.ModelSet.Post(() => hideModelsItem.Checked = value);
+			panel.ModelSelected += (model) =>
+			{
+				tangible.Melvivio.ModelProperties properties = model != null ? model.Properties : null;
+				App.Geometry.SharedResources.ModelSet.Post(() => ShowModel(properties));
+			};
+			panel.ProgressChanged += (text, done) => App.Geometry.SharedResources.ModelSet.Post(() =>
+			{
+				statusLabel.Text = text;
+				progressBar.Value = (int)(done * 100);
+			});
+		}
+
+		/// <summary>
+		/// The model menu shows the selected model's properties.
+		/// </summary>
+		private void ShowModel(tangible.Melvivio.ModelProperties properties)
+		{
+			modelItem.Enabled = properties != null;
+			elevatedItem.Checked = properties != null && properties.Elevated;
+			basePlateItem.Checked = properties != null && properties.HasBasePlate;
+			foreach (ToolStripMenuItem item in generatorsItem.DropDownItems)
+				item.Checked = properties != null && properties.SupportGenerators.Contains(item.Text);
+		}
+
+		/// <summary>
+		/// Runs on the GL thread: changes the selected model's properties and places it again.
+		/// </summary>
+		private void ChangeModel(Action<tangible.Melvivio.ModelProperties> change)
+		{
+			tangible.Melvivio.Scene.Model model = panel.SelectedModel;
+			if (model != null)
+			{
+				change(model.Properties);
+				panel.RefreshModel(model);
+			}
+		}
+
+		private void ListRecentFiles()
+		{
+			recentItem.DropDownItems.Clear();
+			foreach (string path in History.RecentFiles.Instance.Items)
+			{
+				string file = path;
+				AddItem(recentItem, file, Keys.None, () => panel.LoadModels(file));
+			}
+			if (recentItem.DropDownItems.Count == 0)
+				recentItem.DropDownItems.Add(new ToolStripMenuItem("(none)") { Enabled = false });
 		}
 
 		/// <summary>

@@ -23,6 +23,12 @@ namespace Ui
 			IntPtr handle = window.Handle;
 			((App.Graphics.MessageDispatcher)App.Geometry.SharedResources.ModelSet).Target = window;
 
+			if (args.Length > 0)
+			{
+				// Runs on the GL thread once the panel is loaded.
+				string model = System.IO.Path.GetFullPath(args[0]);
+				App.Geometry.SharedResources.EffectSet.Post(() => panel.LoadModels(model));
+			}
 			engine.StartWindowThread(panel);
 			Application.Run(window);
 		}

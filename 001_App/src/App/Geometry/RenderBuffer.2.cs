@@ -7,12 +7,30 @@ namespace App.Geometry
 		/// </summary>
 		public void AddVertex(double x, double y, double z)
 		{
+			this.Measure(x, y, z);
 			this.AddVertex((float)x, (float)y, (float)z);
 		}
 
 		public void AddVertex(Vector3 position)
 		{
-			this.AddVertex((float)position.X, (float)position.Y, (float)position.Z);
+			this.AddVertex(position.X, position.Y, position.Z);
+		}
+
+		/// <summary>
+		/// Grows Dimensions to hold the vertex; the first vertex sets both corners.
+		/// </summary>
+		private void Measure(double x, double y, double z)
+		{
+			if (this.dimensions.BottomLeft == null)
+			{
+				this.dimensions.BottomLeft = new Vector3(x, y, z);
+				this.dimensions.TopRight = new Vector3(x, y, z);
+				return;
+			}
+			Vector3 min = this.dimensions.BottomLeft;
+			Vector3 max = this.dimensions.TopRight;
+			this.dimensions.BottomLeft = new Vector3(System.Math.Min(min.X, x), System.Math.Min(min.Y, y), System.Math.Min(min.Z, z));
+			this.dimensions.TopRight = new Vector3(System.Math.Max(max.X, x), System.Math.Max(max.Y, y), System.Math.Max(max.Z, z));
 		}
 
 		/// <summary>
