@@ -63,11 +63,42 @@ namespace Melvivio.Tests.Studio
       Run(() => { });
     }
 
-    internal void Key(Key key)
+    static KeyboardKeyEventArgs KeyArgs(Key key)
     {
       var args = new KeyboardKeyEventArgs();
       typeof(KeyboardKeyEventArgs).GetProperty("Key").SetValue(args, key);
-      Run(() => { Panel.InputContext.OnKeyDown(null, args); Panel.InputContext.OnKeyUp(null, args); });
+      return args;
+    }
+
+    /// <summary>
+    /// Presses the keys in order and releases them in reverse, e.g. ControlLeft, D.
+    /// </summary>
+    internal void Key(params Key[] keys)
+    {
+      Run(() =>
+      {
+        foreach (var key in keys)
+          Panel.InputContext.OnKeyDown(null, KeyArgs(key));
+        foreach (var key in keys.Reverse())
+          Panel.InputContext.OnKeyUp(null, KeyArgs(key));
+      });
+    }
+
+    /// <summary>
+    /// Drags with the first button from one point to another in steps.
+    /// </summary>
+    internal void Drag(double x, double y, double toX, double toY)
+    {
+      Mouse(x, y, (input, wx, wy) => input.OnMouseButton(null, new MouseButtonEventArgs(wx, wy, MouseButton.Left, true)));
+      int lastX = (int)x, lastY = Panel.Height - (int)y;
+      for (int step = 1; step <= 10; step++)
+      {
+        double px = x + (toX - x) * step / 10, py = y + (toY - y) * step / 10;
+        Mouse(px, py, (input, wx, wy) => input.OnMouseMove(null, new MouseMoveEventArgs(wx, wy, wx - lastX, wy - lastY)));
+        lastX = (int)px;
+        lastY = Panel.Height - (int)py;
+      }
+      Mouse(toX, toY, (input, wx, wy) => input.OnMouseButton(null, new MouseButtonEventArgs(wx, wy, MouseButton.Left, false)));
     }
 
     /// <summary>

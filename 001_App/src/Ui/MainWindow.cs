@@ -42,6 +42,9 @@ namespace Ui
 			recentItem.DropDownOpening += (sender, args) => ListRecentFiles();
 			file.DropDownItems.Add(recentItem);
 			file.DropDownItems.Add(new ToolStripSeparator());
+			AddItem(file, "Open project...", Keys.None, OpenProject);
+			AddItem(file, "Save project...", Keys.Control | Keys.S, SaveProject);
+			file.DropDownItems.Add(new ToolStripSeparator());
 			AddItem(file, "Export...", Keys.Control | Keys.E, panel.ExportSlices);
 			file.DropDownItems.Add(new ToolStripSeparator());
 			file.DropDownItems.Add(new ToolStripMenuItem("Exit", null, (sender, args) => Close()));
@@ -122,6 +125,36 @@ namespace Ui
 				change(model.Properties);
 				panel.RefreshModel(model);
 			}
+		}
+
+		/// <summary>
+		/// Runs on the GL thread, like the panel's own commands with a dialog.
+		/// </summary>
+		private void SaveProject()
+		{
+			string path = Dialogs.FileDialogHelper.ShowSaveFileDialog("job" + Encoding.SolFile.Extension, new string[] { "*" + Encoding.SolFile.Extension });
+			if (!string.IsNullOrEmpty(path))
+				Encoding.SolFile.Save(path, panel.modelsGroup);
+		}
+
+		/// <summary>
+		/// Replaces the models with the project's and places them; runs on the GL thread.
+		/// </summary>
+		private void OpenProject()
+		{
+			string[] paths = Dialogs.FileDialogHelper.ShowOpenFilesDialog(new string[] { "*" + Encoding.SolFile.Extension }, false);
+			if (paths == null)
+				return;
+			panel.ClearAllModels();
+			Encoding.SolFile.Load(paths[0], panel.modelsGroup);
+			tangible.Melvivio.Scene.Model last = null;
+			foreach (tangible.Melvivio.Scene.Model model in panel.modelsGroup)
+			{
+				panel.SelectModel(model, false, true);
+				last = model;
+			}
+			if (last != null)
+				panel.RefreshModel(last);
 		}
 
 		private void ListRecentFiles()
