@@ -59,7 +59,9 @@ namespace Melvivio.Tests.Studio
     /// </summary>
     internal void NextFrame()
     {
+      // Posted work runs before the frame it is queued for, so the wait lets a frame be drawn.
       Run(() => { });
+      Thread.Sleep(100);
       Run(() => { });
     }
 

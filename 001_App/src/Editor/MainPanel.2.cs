@@ -358,9 +358,6 @@ namespace Editor
 			}
 			bool modelsVisible = modelsGroup.Visible;
 			bool surfaceVisible = sliceSurface.Visible;
-			tangible.Melvivio.Scene.Model selected = selectedModel;
-			// The selection indicator is no part of the cut.
-			if (selected != null) selected.Selected = false;
 			modelsGroup.Visible = true;
 			sliceSurface.Visible = true;
 			sliceSurface.SetCutHeight(z);
@@ -369,7 +366,6 @@ namespace Editor
 			sliceSurface.SetCutHeight(slicingPlane.Coordinates.Position.Z);
 			sliceSurface.Visible = surfaceVisible;
 			modelsGroup.Visible = modelsVisible;
-			if (selected != null) selected.Selected = true;
 		}
 
 		/// <summary>

@@ -569,6 +569,9 @@ namespace Editor
 		internal void SelectModel(tangible.Melvivio.Scene.Model newModel, bool selected = true, bool render = true)
 		{
 			RefreshSlicing3D(false);
+			// A model placed anew, loaded or copied changes the supports the others need.
+			supportIndex.Clear(false);
+			indexValid = false;
 			var AABB = buildSpace;
 
 			newModel.Place(AABB, modelsGroup, selected, render);

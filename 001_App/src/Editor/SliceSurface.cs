@@ -210,11 +210,17 @@ namespace Editor {
 			SharedResources.ImageSet.Clear(true, true, false, true);
 			Canvas target = new Canvas(this, Matrix4.Identity(), null);
 			target.KeepViewport = true;
-			// Hidden models are still cut.
+			// Hidden models are still cut; the selection indicator is no part of the cut.
 			bool modelsVisible = modelList.Visible;
 			modelList.Visible = true;
+			List<tangible.Melvivio.Scene.Model> selected = new List<tangible.Melvivio.Scene.Model>();
+			foreach (object item in modelList)
+				if (item is tangible.Melvivio.Scene.Model && (item as tangible.Melvivio.Scene.Model).Selected)
+					selected.Add(item as tangible.Melvivio.Scene.Model);
+			selected.ForEach(delegate(tangible.Melvivio.Scene.Model model) { model.Selected = false; });
 			RenderStencil(target);
 			RenderSlice(target);
+			selected.ForEach(delegate(tangible.Melvivio.Scene.Model model) { model.Selected = true; });
 			modelList.Visible = modelsVisible;
 			SharedResources.Materials.ResolveFramebuffer(framebuffer);
 		}
