@@ -345,7 +345,7 @@ namespace Editor
 
 		/// <summary>
 		/// Draws the cut through every model at z into target, one byte per slice pixel, whatever
-		/// the views show.
+		/// the views show (the slice renderer cuts hidden models too).
 		/// </summary>
 		private void RenderSliceAt(double z, byte[] target)
 		{
@@ -356,16 +356,13 @@ namespace Editor
 				Array.Clear(target, 0, target.Length);
 				return;
 			}
-			bool modelsVisible = modelsGroup.Visible;
 			bool surfaceVisible = sliceSurface.Visible;
-			modelsGroup.Visible = true;
 			sliceSurface.Visible = true;
 			sliceSurface.SetCutHeight(z);
 			sliceSurface.Render(RenderHost);
 			sliceSurface.ReadSlice(target);
 			sliceSurface.SetCutHeight(slicingPlane.Coordinates.Position.Z);
 			sliceSurface.Visible = surfaceVisible;
-			modelsGroup.Visible = modelsVisible;
 		}
 
 		/// <summary>
