@@ -157,5 +157,28 @@ namespace Melvivio.Tests.Studio
       double bottom = studio.Run(() => studio.Panel.modelsGroup.AABB.BottomLeft.Z);
       Assert.All(supports.Where(s => !s.IsManual), s => Assert.True(s.HighZ <= bottom + global::Encoding.ModelDefaults.LayerHeight));
     }
+
+    [Fact]
+    public void RemovingAModelOrClearingAllLeavesTheRemainingSupportsDrawnAndNothingSelected()
+    {
+      studio.Run(() => studio.Panel.LoadModels(Ledge()));
+      studio.Run(() => studio.Panel.LoadModels(Boxes("Slab.obj", new double[] { 0, 0, 0, 20, 20, 1 })));
+      // Both are centred. The slab, wider than the ledge and selected as the last one loaded,
+      // goes; the lines drawn are the ledge's alone.
+      studio.Key(Key.ControlLeft, Key.Delete);
+      var ledge = studio.Run(() => studio.Panel.modelsGroup.AABB);
+      var lines = studio.Run(() => studio.Field<Animation.NodeGroup>("supportGroup").OfType<Primitives.Shapes.Lines>().Single().GetBounds());
+      double pixel = space.Width / global::Encoding.ModelDefaults.SliceWidth;
+      Assert.True(Within(lines.BottomLeft, ledge.BottomLeft.X, ledge.BottomLeft.Y, ledge.TopRight.X, ledge.TopRight.Y, pixel));
+      Assert.True(Within(lines.TopRight, ledge.BottomLeft.X, ledge.BottomLeft.Y, ledge.TopRight.X, ledge.TopRight.Y, pixel));
+
+      studio.MenuItem("Models", "Clear all models").PerformClick();
+      studio.NextFrame();
+      Assert.Empty(studio.Run(() => studio.Field<Animation.NodeGroup>("supportGroup").ToArray()));
+      Assert.Null(studio.Run(() => studio.Panel.SelectedModel));
+      Assert.False(studio.Window.MainMenuStrip.Items.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == "Model").Enabled);
+      studio.Key(Key.ControlLeft, Key.D);
+      Assert.Empty(studio.Run(() => studio.Panel.modelsGroup.ToArray()));
+    }
   }
 }

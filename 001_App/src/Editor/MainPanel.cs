@@ -805,6 +805,9 @@ namespace Editor
 				removed.Dispose();
 				GC.Collect();
 				UpdateCameraTarget();
+				RefreshSlicing3D(Slicing3D);
+				Render3DModelResults(false);
+				if (Slicing3D) MoveSlice(0, true);
 			}
 		}
 
@@ -813,6 +816,9 @@ namespace Editor
 		/// </summary>
 		internal void ClearAllModels()
 		{
+			this.SelectedModel = null;
+			supportIndex.Clear(false);
+			indexValid = false;
 			// Removes from the end, so remaining elements never shift while the group shrinks.
 			while (modelsGroup.Count > 0)
 			{
@@ -826,6 +832,9 @@ namespace Editor
 			}
 			GC.Collect();
 			UpdateCameraTarget();
+			RefreshSlicing3D(Slicing3D);
+			Render3DModelResults(false);
+			if (Slicing3D) MoveSlice(0, true);
 		}
 
 
