@@ -90,6 +90,22 @@ namespace Melvivio.Tests.Engine
     }
 
     [Fact]
+    public void APressBeforeTheSliceViewIsFirstLaidOutGoesPastIt()
+    {
+      // A Studio of its own, so no earlier frame has laid its slice view out.
+      using (var studio = new Melvivio.Tests.Studio.StudioRunner())
+      {
+        // F6 and a click handled in one go, before a frame is drawn.
+        studio.Run(() =>
+        {
+          studio.Panel.Slicing = true;
+          studio.Panel.InputContext.OnMouseButton(null, new OpenTK.Input.MouseButtonEventArgs(studio.Panel.Width / 2, studio.Panel.Height / 2, OpenTK.Input.MouseButton.Left, true));
+        });
+        Assert.DoesNotContain(studio.Run(() => studio.Field<Segmentation.ElementIndex>("supportIndex").GetAllEntries()), s => s.IsManual);
+      }
+    }
+
+    [Fact]
     public void OverlayTakesInputOnlyToDismissAShownMessage()
     {
       var input = new InputContext();

@@ -279,7 +279,8 @@ namespace Input3
 
 		public override void HitTest(Segment ray, Matrix4 world, List<HitInfo> hits)
 		{
-			if (!Visible)
+			// A widget not laid out yet has no window to read the pointer from; the press goes past it.
+			if (!Visible || this.window == null)
 			{
 				return;
 			}
