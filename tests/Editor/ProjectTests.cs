@@ -157,12 +157,17 @@ namespace Melvivio.Tests.Editor
         string obj = Path.Combine(folder, "Box" + SolFile.Extension);
         File.Copy(BoxObj(), obj);
 
-        foreach (string path in new[] { other, newer, obj })
+        // Each is refused with an error that reaches the caller, and no model is added.
+        Func<string, Exception> refused = path =>
         {
           var opened = new Animation.NodeGroup("Models");
-          SolFile.Load(path, opened);
+          Exception error = Record.Exception(() => SolFile.Load(path, opened));
           Assert.Equal(0, opened.Count);
-        }
+          return error;
+        };
+        Assert.Equal("Wrong File!", refused(other).Message);
+        Assert.Equal("Unknown File Version!", refused(newer).Message);
+        Assert.NotNull(refused(obj));
 
         // The file as saved opens, and appends to the models already there.
         SolFile.Load(saved, models);
@@ -170,6 +175,41 @@ namespace Melvivio.Tests.Editor
         Assert.NotSame(models[0], models[1]);
         Assert.Equal("Box", models[1].Name);
         ((Model)models[1]).Dispose();
+      }
+    }
+
+    [Fact]
+    public void ACopySavedWithoutItsModelIsLeftOutAndTheModelsAfterItOpen()
+    {
+      using (new Melvivio.Tests.Engine.GlContext())
+      {
+        var box = new Model(BoxObj());
+        Turn(box, null);
+        var copy = new Model(box, true);
+        copy.Name = "Box copy";
+        copy.Reference = Guid.NewGuid().ToString();
+        Turn(copy, null);
+        copy.Tag = new tangible.Melvivio.ModelProperties(box.Properties);
+        copy.Coordinates = Coordinates.Create(new Vector3(20d, 0d, 0d));
+        var other = new Model(BoxObj());
+        other.Name = "Other";
+        Turn(other, null);
+        other.Coordinates = Coordinates.Create(new Vector3(-20d, 0d, 0d));
+
+        // The model that owns the copy's mesh is not saved, as after it was removed.
+        var models = new Animation.NodeGroup("Models");
+        models.Add(copy);
+        models.Add(other);
+        string path = Path.Combine(folder, "Job" + SolFile.Extension);
+        SolFile.Save(path, models);
+
+        var opened = new Animation.NodeGroup("Models");
+        SolFile.Load(path, opened);
+        Assert.Equal("Other", Assert.Single(opened).Name);
+        ((Model)opened[0]).Dispose();
+        copy.Dispose();
+        other.Dispose();
+        box.Dispose();
       }
     }
 

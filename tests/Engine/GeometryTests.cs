@@ -249,6 +249,29 @@ namespace Melvivio.Tests.Engine
     }
 
     [Fact]
+    public void SnappingTakesTheNearestGridLineUnlessACandidateIsNearer()
+    {
+      // Soft snapping pulls within a quarter step of a grid line and leaves other values.
+      Assert.Equal(20f, MathHelpers.SnapToStep(21f, 10f, true));
+      Assert.Equal(30f, MathHelpers.SnapToStep(28f, 10f, true));
+      Assert.Equal(23f, MathHelpers.SnapToStep(23f, 10f, true));
+      // A part from 14 to 21 around 17: its top edge is nearer a grid line, so it moves down by 1.
+      Assert.Equal(16, MathHelpers.SnapToCandidates(17, 3, 4, 10, false, new double[] { 100 }));
+      // A candidate within half a step wins when it is nearer than the grid, wherever it is listed.
+      Assert.Equal(17.5, MathHelpers.SnapToCandidates(17, 3, 4, 10, false, new double[] { 17.5, 100 }));
+      Assert.Equal(16, MathHelpers.SnapToCandidates(17, 3, 4, 10, false, new double[] { 19 }));
+    }
+
+    [Fact]
+    public void SupportTipExtentGrowsAtFortyFiveDegreesFromHalfTheLineWidth()
+    {
+      var settings = tangible.Melvivio.Properties.Settings.Default;
+      double halfWidth = settings.SupportLineExtend + 0.5;
+      double length = 2 * (halfWidth - settings.SupportTopPyramidTipWidth / 2);
+      Assert.Equal(2 * halfWidth, Segmentation.ProviderRegistry.CalculateSupportExtent(length), 9);
+    }
+
+    [Fact]
     public void SegmentDirectionIsUnitAndClipPlaneMeetsTheLine()
     {
       var segment = new Segment(new Vector3(1, 1, 10), new Vector3(1, 1, 0));

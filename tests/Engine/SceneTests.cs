@@ -79,9 +79,10 @@ namespace Melvivio.Tests.Engine
 
     /// <summary>
     /// A 3DS file with material "Red" and object "Wedge": a tetrahedron with corners at the origin
-    /// and 2 along x, 3 along y and 4 along z of the file, its four faces in Red.
+    /// and 2 along x, 3 along y and 4 along z of the file, its four faces in Red. With
+    /// splitVertices the corners come in three vertex chunks of 2, 1 and 1.
     /// </summary>
-    static byte[] ThreeDs()
+    static byte[] ThreeDs(bool splitVertices = false)
     {
       float[] corners = { 0, 0, 0, 2, 0, 0, 0, 3, 0, 0, 0, 4 };
       ushort[] faces = { 0, 2, 1, 0, 1, 3, 1, 2, 3, 2, 0, 3 };
@@ -101,12 +102,17 @@ namespace Melvivio.Tests.Engine
             Name(block, "Wedge");
             block.Write(Chunk(0x4100, mesh =>
             {
-              mesh.Write(Chunk(0x4110, w =>
+              int[] starts = splitVertices ? new[] { 0, 2, 3, 4 } : new[] { 0, 4 };
+              for (int c = 0; c + 1 < starts.Length; c++)
               {
-                w.Write((ushort)4);
-                foreach (float value in corners)
-                  w.Write(value);
-              }));
+                int from = starts[c], to = starts[c + 1];
+                mesh.Write(Chunk(0x4110, w =>
+                {
+                  w.Write((ushort)(to - from));
+                  for (int i = from * 3; i < to * 3; i++)
+                    w.Write(corners[i]);
+                }));
+              }
               mesh.Write(Chunk(0x4120, w =>
               {
                 w.Write((ushort)4);
@@ -163,9 +169,16 @@ namespace Melvivio.Tests.Engine
         Assert.Equal(4, wedge.VertexCount);
         Assert.Equal(4, wedge.FaceCount);
         Assert.Equal("Red", wedge.Material.Name);
-        Assert.Equal(255f / 256f, wedge.Material.Diffuse.Red);
+        Assert.Equal(1f, wedge.Material.Diffuse.Red);
         // The file's (x, y, z) is read as (x, z, -y).
         AssertBounds(new Vector3(0, 0, -3), new Vector3(2, 4, 0), threeDs.AABB);
+
+        // Corners split over several chunks are all read, and so are the faces after them.
+        path = Path.Combine(folder, "parts.3ds");
+        File.WriteAllBytes(path, ThreeDs(true));
+        var parts = (ObjGeometry)Assert.Single(new Model(path).Sources);
+        Assert.Equal(4, parts.VertexCount);
+        Assert.Equal(4, parts.FaceCount);
       }
       finally
       {

@@ -31,10 +31,15 @@ namespace Melvivio.Tests.ShellExtension
       Assert.Equal(0, Pixel(read.CurrentImage).R);
       Assert.False(read.HasNextImage());
 
-      // A file read from a stream writes back byte for byte.
+      // A file read from a stream writes back byte for byte, also after its frames were read.
       var bytes = T3dBuilder.File(png, T3dBuilder.Job(2), T3dBuilder.Gif(White, Black));
       var copy = new MemoryStream();
       new MelvivioFileFormat(new MemoryStream(bytes)).Write(copy);
+      Assert.Equal(bytes, copy.ToArray());
+      var viewed = new MelvivioFileFormat(new MemoryStream(bytes));
+      Assert.True(viewed.HasNextImage());
+      copy = new MemoryStream();
+      viewed.Write(copy);
       Assert.Equal(bytes, copy.ToArray());
     }
 
@@ -61,6 +66,13 @@ namespace Melvivio.Tests.ShellExtension
       var read = new MelvivioFileFormat(new MemoryStream(older));
       Assert.Null(read.PreviewPng);
       Assert.Equal(1, read.Metadata.SliceCount);
+      // It writes back as the current version with an empty preview.
+      var rewritten = new MemoryStream();
+      read.Write(rewritten);
+      read = new MelvivioFileFormat(new MemoryStream(rewritten.ToArray()));
+      Assert.Empty(read.PreviewPng);
+      Assert.Equal(1, read.Metadata.SliceCount);
+      Assert.True(read.HasNextImage());
     }
 
     [Fact]

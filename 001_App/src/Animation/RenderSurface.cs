@@ -50,13 +50,14 @@ namespace Animation {
 
 		public override bool Animate(Canvas canvas, double time) {
 			bool result = base.Animate(canvas, time);
-			// A size change rebuilds the framebuffer on the next render. The rebuilt one has no
-			// depth attachment (-1).
+			// A size change rebuilds the framebuffer, with its depth target, on the next render.
 			if (framebuffer.Width != width | framebuffer.Height != height) {
 				SharedResources.Materials.DeleteFramebuffer(framebuffer);
 
 				colorTexture.SetSize2D(width, height);
-				framebuffer = SharedResources.Materials.CreateFramebuffer(colorTexture.ID, -1, width, height, false, true, false, 1);
+				depthTexture.Dispose();
+				depthTexture = new Texture2(width, height, true, true);
+				framebuffer = SharedResources.Materials.CreateFramebuffer(colorTexture.ID, depthTexture.ID, width, height, true, true, false, 1);
 
 			}
 			return result;

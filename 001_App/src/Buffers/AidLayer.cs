@@ -35,7 +35,7 @@ namespace Buffers
             SetPiece(2, x + w - margin.Right, y, margin.Right, margin.Top);
             SetPiece(3, x, y + margin.Top, margin.Left, h - margin.Top - margin.Bottom);
             SetPiece(4, x + margin.Left, y + margin.Top, w - margin.Left - margin.Right, h - margin.Top - margin.Bottom);
-            SetPiece(5, x + w - margin.Right, y + margin.Top, margin.Right, h - margin.Top - margin.Bottom - 1);
+            SetPiece(5, x + w - margin.Right, y + margin.Top, margin.Right, h - margin.Top - margin.Bottom);
             SetPiece(6, x, y + h - margin.Bottom, margin.Left, margin.Bottom);
             SetPiece(7, x + margin.Left, y + h - margin.Bottom, w - margin.Left - margin.Right, margin.Bottom);
             SetPiece(8, x + w - margin.Right, y + h - margin.Bottom, margin.Right, margin.Bottom);

@@ -474,6 +474,7 @@ namespace Editor
 			App.Geometry.Button.ButtonClicked -= OnButtonClicked;
 			viewCube.PointerClick -= OnViewCubeClick;
 			modeButtons.ForEach((x) => x.PointerClick -= OnModeButtonClick);
+			removeButton.PointerClick -= OnRemoveButtonClick;
 			sliceView.PointerClick -= OnSliceViewClick;
 			InputContext.Mouse.Moved -= OnMouseMoved;
 			InputContext.Mouse.WheelMoved -= Zoom;
@@ -1367,15 +1368,15 @@ namespace Editor
 			}
 		}
 		/// <summary>
-		/// Renders the bottom slice and checks whether it contains any filled pixel
+		/// Renders the top slice and checks whether it contains any filled pixel
 		/// </summary>
 		private bool CheckForBrokenModels()
 		{
 			bool hasBrokenSlice = false;
 			this.Slicing = true;
-			// Moves up by buildSpace.Height, and MoveSlice clamps the result to half a layer
-			// inside the build space. Passing false skips the immediate render here.
-			this.MoveSlice(buildSpace.Height, false);
+			// Moves up by the build space's Z extent (Depth), and MoveSlice clamps the result to
+			// half a layer inside the build space. Passing false skips the immediate render here.
+			this.MoveSlice(buildSpace.Depth, false);
 			this.renderedSliceDepth = -1;
 			this.sliceBuffer = new byte[Encoding.ModelDefaults.SliceWidth * Encoding.ModelDefaults.SliceHeight];
 			// Exporting is raised during the check, so Update throttles frames and OnButtonDown

@@ -89,13 +89,13 @@ namespace Editor {
 
 			SharedResources.Materials.ResolveFramebuffer(framebuffer);
 			// Four bytes per pixel for 32bpp ARGB.
-			int size = ModelDefaults.SliceWidth * ModelDefaults.SliceHeight * 4;
+			int size = width * height * 4;
 			byte[] pixels = new byte[size];
 			colorTexture.ReadPixels(ref pixels, false);
 			GCHandle handle = GCHandle.Alloc(pixels, GCHandleType.Pinned);
-			// At 32 bits per pixel this always comes to SliceWidth * 4, so a width of 640 gives 2560.
-			int stride = (((ModelDefaults.SliceWidth * 32 + 31) / 32) * 4);
-			Bitmap bitmap = new Bitmap(ModelDefaults.SliceWidth, ModelDefaults.SliceHeight, stride, System.Drawing.Imaging.PixelFormat.Format32bppArgb, handle.AddrOfPinnedObject());
+			// At 32 bits per pixel this always comes to width * 4, so a width of 640 gives 2560.
+			int stride = (((width * 32 + 31) / 32) * 4);
+			Bitmap bitmap = new Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format32bppArgb, handle.AddrOfPinnedObject());
 			// Equivalent to a vertical flip, since OpenGL returns rows bottom-up.
 			bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
 			MemoryStream stream = new MemoryStream();
@@ -175,16 +175,16 @@ namespace Editor {
 		private void SaveDepthImage() {
 			CameraNode camera = this[0] as CameraNode;
 			float depthRange = camera.Lens.ZFar - camera.Lens.ZNear;
-			float[] depth = new float[ModelDefaults.SliceWidth * ModelDefaults.SliceHeight];
-			byte[] gray = new byte[ModelDefaults.SliceWidth * ModelDefaults.SliceHeight];
+			float[] depth = new float[width * height];
+			byte[] gray = new byte[width * height];
 			depthTexture.ReadFloatPixels(ref depth);
 			for (int i = 0; i < depth.Length; i++)
 				gray[i] = (byte)(Math.Round(camera.Lens.ZNear) + Math.Round(depthRange * (1.0d - depth[i])));
 
 			GCHandle handle = GCHandle.Alloc(gray, GCHandleType.Pinned);
-			// The stride is SliceWidth because each pixel is one byte. GDI+ requires the stride to be a
+			// The stride is width because each pixel is one byte. GDI+ requires the stride to be a
 			// multiple of 4.
-			using (Bitmap bitmap = new Bitmap(ModelDefaults.SliceWidth, ModelDefaults.SliceHeight, ModelDefaults.SliceWidth, System.Drawing.Imaging.PixelFormat.Format8bppIndexed, handle.AddrOfPinnedObject())) {
+			using (Bitmap bitmap = new Bitmap(width, height, width, System.Drawing.Imaging.PixelFormat.Format8bppIndexed, handle.AddrOfPinnedObject())) {
 				ColorPalette palette = bitmap.Palette;
 					Color[] entries = palette.Entries;
 					// A grey palette, so each index equals its intensity.

@@ -25,9 +25,9 @@ namespace Encoding
                 FrameOffsets.Add(AnimatedGif.Position);
             } while (TryExtractImage());
 
-            // Drops that offset; with no frames the list empties and indexing [0] throws.
-            FrameOffsets.RemoveAt(FrameOffsets.Count - 1);
+            // Starts at the first frame, or at the trailer if there is none, then drops that offset.
             AnimatedGif.Position = FrameOffsets[0];
+            FrameOffsets.RemoveAt(FrameOffsets.Count - 1);
         }
 
         public int FrameCount

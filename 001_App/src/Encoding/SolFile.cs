@@ -75,7 +75,7 @@ namespace Encoding {
 					ReadHeader(reader.ReadString());
 
 					// This ends only through an exception. End of stream is the normal exit. Any
-					// other error is also swallowed, which keeps models added so far.
+					// other error goes to the caller, with the models added so far kept.
 					while (true) {
 						string xml = reader.ReadString();
 						XmlDocument doc = new XmlDocument();
@@ -94,6 +94,9 @@ namespace Encoding {
 							}
 						}
 						else model = new Model();
+						// A copy whose model is not among them has no mesh to link to and is left out.
+						if (model == null)
+							continue;
 
 						model.Name = doc.SelectSingleNode("//name").InnerText;
 						model.Properties = ModelProperties.LoadFromXmlNode(doc.SelectSingleNode("//ModelProperties"));
@@ -129,7 +132,7 @@ namespace Encoding {
 					}
 
 					} catch (EndOfStreamException) {
-					} catch (Exception) { }
+					}
 				}
 			}
 		}

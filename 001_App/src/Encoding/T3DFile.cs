@@ -123,8 +123,10 @@ namespace Encoding
       stream.Write(System.Text.Encoding.ASCII.GetBytes(Signature), 0, Signature.Length);
       stream.Write(header, 0, header.Length);
 
-      stream.Write(BitConverter.GetBytes((uint)PreviewPng.Length), 0, 4);
-      stream.Write(PreviewPng, 0, PreviewPng.Length);
+      // A file of an older version has no preview, which is written as an empty one.
+      byte[] preview = PreviewPng ?? new byte[0];
+      stream.Write(BitConverter.GetBytes((uint)preview.Length), 0, 4);
+      stream.Write(preview, 0, preview.Length);
 
       // The metadata is buffered first because its length prefix must be written before it.
       using (var metadataStream = new MemoryStream())
@@ -142,7 +144,10 @@ namespace Encoding
         stream.Write(FooterBlock, 0, FooterBlock.Length);
       }
 
-      // Copies from the current position, so frames already taken by TryExtractImage are left out.
+      // Frames start after the fixed blocks, so those already taken by TryExtractImage are written
+      // too.
+      if (HasExtraBlocks && AnimatedGif.CanSeek)
+        AnimatedGif.Position = GifStartPosition + PaletteBlock.Length + FooterBlock.Length;
       AnimatedGif.CopyTo(stream);
     }
 

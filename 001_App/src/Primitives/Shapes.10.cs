@@ -61,10 +61,10 @@ namespace Primitives
 				// the same region.
 				if (side < 0) {
 					// The position scales the direction per axis by the radii, with -side flipping
-					// Z. The normal uses Width, Height and Depth instead, then normalises.
-					buffer.AddVertex(new Vector3(dirX * radiusX, dirY * radiusY, dirZ * radiusZ * -side), uFraction * uSpan + region.U1, region.V2 - vFraction * vSpan, new Vector3(dirX * Width, dirY * Height, dirZ * -side * Depth).Normalized());
+					// Z. The normal divides by Width, Height and Depth instead, then normalises.
+					buffer.AddVertex(new Vector3(dirX * radiusX, dirY * radiusY, dirZ * radiusZ * -side), uFraction * uSpan + region.U1, region.V2 - vFraction * vSpan, new Vector3(dirX / Width, dirY / Height, dirZ * -side / Depth).Normalized());
 				} else {
-					buffer.AddVertex(new Vector3(dirX * radiusX, dirY * radiusY, dirZ * radiusZ * -side), uFraction * uSpan + region.U1, region.V1 + vFraction * vSpan, new Vector3(dirX * Width, dirY * Height, dirZ * -side * Depth).Normalized());
+					buffer.AddVertex(new Vector3(dirX * radiusX, dirY * radiusY, dirZ * radiusZ * -side), uFraction * uSpan + region.U1, region.V1 + vFraction * vSpan, new Vector3(dirX / Width, dirY / Height, dirZ * -side / Depth).Normalized());
 				}
 			}
 		}

@@ -32,9 +32,10 @@ namespace Primitives
 				get {
 					return startRadius;
 				}
-				// Unlike the Shape3D size setters, these setters leave renderBuffer in place.
+				// Like the Shape3D size setters, these setters drop the built geometry.
 				set {
 					startRadius = value;
+					InvalidateBuffer();
 				}
 			}
 			
@@ -44,6 +45,7 @@ namespace Primitives
 				}
 				set {
 					point1 = value;
+					InvalidateBuffer();
 				}
 			}
 			
@@ -53,6 +55,7 @@ namespace Primitives
 				}
 				set {
 					normal = value;
+					InvalidateBuffer();
 				}
 			}
 			

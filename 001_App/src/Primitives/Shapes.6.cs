@@ -43,10 +43,10 @@ namespace Primitives
 				// make new render buffer
 				RenderBuffer buffer = SharedResources.ImageSet.PrimaryWindow(this, PrimitiveType2.Lines, this.polygon.Points.Count);
 				
-				// Points are added in stored order, and nothing is added to join the last point
-				// back to the first.
-				foreach (Vector3 point in this.polygon.Points) {
-					buffer.AddVertex(point);
+				// Each edge is added as a pair of points, the last one joining back to the first.
+				for (int i = 0; i < this.polygon.Points.Count; i++) {
+					buffer.AddVertex(this.polygon.Points[i]);
+					buffer.AddVertex(this.polygon.Points[(i + 1) % this.polygon.Points.Count]);
 				}
 				return buffer;
 			}

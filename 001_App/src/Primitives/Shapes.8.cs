@@ -63,11 +63,11 @@ namespace Primitives
 			// Gets a heightmap elevation given a position
 			public float SampleHeight(float x, float y, float z)
 			{
-				// The position is offset by half the width so the cell index counts from the grid
-				// corner. Math.Truncate rounds toward zero, so an offset just below zero still
-				// lands in cell 0.
+				// The position is offset by half the width and depth so the cell index counts from
+				// the grid corner. Math.Truncate rounds toward zero, so an offset just below zero
+				// still lands in cell 0.
 				float dtoZ = y + Width / 2;
-				float dtoY = z + Width / 2;
+				float dtoY = z + Depth / 2;
 				float nY = Height / 2;
 				
 				float dzX = dtoZ / cellWidth;
@@ -86,7 +86,7 @@ namespace Primitives
 			public float InterpolateHeight(float x, float y, float z)
 			{
 				float dtoZ = y + Width / 2;
-				float dtoY = z + Width / 2;
+				float dtoY = z + Depth / 2;
 				float nY = Height / 2;
 				
 				// get the "low" x/z value

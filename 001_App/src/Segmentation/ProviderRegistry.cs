@@ -36,7 +36,7 @@ namespace Segmentation
             // Example: extend 2, tip width 1 give lineWidth 5 and denominator 2.5 - 0.5 = 2, so
             // length 4 gives ratio 2.
             var ratio = value / (halfWidth - Settings.Default.SupportTopPyramidTipWidth / 2D);
-            return ratio * (lineWidth / 2);
+            return ratio * halfWidth;
         }
     }
 }

@@ -164,6 +164,7 @@ namespace Segmentation
                 List<IntPoint> corners = null;
                 int step = mMinDistance;
                 int lastIndex = 0;
+                int contourStart = rasterPixel.Count;
                 // Corners are only used for convex contours of at least 4 points. Otherwise only
                 // the spacing rule applies.
                 if (contour.Count < 4 || !mShapeChecker.IsConvexPolygon(contour, out corners))
@@ -206,9 +207,9 @@ namespace Segmentation
                 {
                     if (i - lastIndex >= step || corners.Contains(contour[i]))
                     {
-                        // A corner reached less than 3/4 step after the last kept point replaces
-                        // that point. With step 8 the limit is 6.
-                        if (i - lastIndex < step && rasterPixel.Count > 0 && i - lastIndex < step * 3 / 4)
+                        // A corner reached less than 3/4 step after the last kept point of this
+                        // contour replaces that point. With step 8 the limit is 6.
+                        if (i - lastIndex < step && rasterPixel.Count > contourStart && i - lastIndex < step * 3 / 4)
                         {
                             rasterPixel.RemoveAt(rasterPixel.Count - 1);
                         }

@@ -60,18 +60,24 @@ namespace ThreeDsImport
 		{
 			System.IO.Stream bufferedStream = AssetManager.Open(file_name);
 			this.reader = new System.IO.BinaryReader(bufferedStream);
-			this.reader.BaseStream.Seek(0L, System.IO.SeekOrigin.Begin);
-			ThreeDsLoader.Chunk chunk = new ThreeDsLoader.Chunk(this.reader);
-			// The first chunk must carry the Magic id; anything else is rejected before any
-			// parsing.
-			if (chunk.Id != 19789)
+			try
 			{
-				throw new System.ApplicationException("Not a proper 3DS file.");
+				this.reader.BaseStream.Seek(0L, System.IO.SeekOrigin.Begin);
+				ThreeDsLoader.Chunk chunk = new ThreeDsLoader.Chunk(this.reader);
+				// The first chunk must carry the Magic id; anything else is rejected before any
+				// parsing.
+				if (chunk.Id != 19789)
+				{
+					throw new System.ApplicationException("Not a proper 3DS file.");
+				}
+				this.ReadChunks(chunk);
 			}
-			this.ReadChunks(chunk);
-			this.reader.Close();
-			bufferedStream.Close();
-			bufferedStream.Dispose();
+			finally
+			{
+				this.reader.Close();
+				bufferedStream.Close();
+				bufferedStream.Dispose();
+			}
 		}
 
 		private void ReadChunks(ThreeDsLoader.Chunk parent)
@@ -192,9 +198,9 @@ namespace ThreeDsImport
 			ThreeDsLoader.Chunk chunk = new ThreeDsLoader.Chunk(this.reader);
 			float[] array = new float[3]
 			{
-				(float)this.reader.ReadByte() / 256f,
-				(float)this.reader.ReadByte() / 256f,
-				(float)this.reader.ReadByte() / 256f
+				(float)this.reader.ReadByte() / 255f,
+				(float)this.reader.ReadByte() / 255f,
+				(float)this.reader.ReadByte() / 255f
 			};
 			// Only 3 payload bytes are read, so the stream stays in step only when the subchunk's
 			// Length is 9 (6 header + 3).
@@ -308,9 +314,7 @@ namespace ThreeDsImport
 				// The axes are swapped: the file's (x, y, z) becomes (x, z, -y).
 				vertices.Add(new App.Geometry.Vector3((double)num2, (double)num4, (double)num3));
 			}
-			// This counts the whole list. It matches the chunk only when the list was empty before
-			// the call.
-			chunk.BytesRead += vertices.Count * 12;
+			chunk.BytesRead += (int)num * 12;
 		}
 
 		private void ReadFaces(ThreeDsLoader.Chunk chunk, System.Collections.Generic.List<FaceIndices> faces)

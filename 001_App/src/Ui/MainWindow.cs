@@ -138,7 +138,9 @@ namespace Ui
 		}
 
 		/// <summary>
-		/// Replaces the models with the project's and places them; runs on the GL thread.
+		/// Replaces the models with the project's and places them; runs on the GL thread. A file
+		/// that cannot be read is named in the status bar, and the models read before the error
+		/// stay.
 		/// </summary>
 		private void OpenProject()
 		{
@@ -146,7 +148,15 @@ namespace Ui
 			if (paths == null)
 				return;
 			panel.ClearAllModels();
-			Encoding.SolFile.Load(paths[0], panel.modelsGroup);
+			try
+			{
+				Encoding.SolFile.Load(paths[0], panel.modelsGroup);
+			}
+			catch (Exception ex)
+			{
+				string text = "Could not open " + System.IO.Path.GetFileName(paths[0]) + ": " + ex.Message;
+				App.Geometry.SharedResources.ModelSet.Post(() => statusLabel.Text = text);
+			}
 			tangible.Melvivio.Scene.Model last = null;
 			foreach (tangible.Melvivio.Scene.Model model in panel.modelsGroup)
 			{

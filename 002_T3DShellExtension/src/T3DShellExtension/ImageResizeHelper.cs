@@ -26,7 +26,8 @@ namespace T3DShellExtension
         gr.PixelOffsetMode = PixelOffsetMode.HighQuality;
 
         if (addMelvivioStyle)
-          gr.DrawRectangle(new Pen(Color.Red, 2), 0, 0, newSize, newSize);
+          using (var pen = new Pen(Color.Red, 2))
+            gr.DrawRectangle(pen, 0, 0, newSize, newSize);
 
         // The image is drawn at the top left, not centred.
         gr.DrawImage(srcImage, new Rectangle(0, 0, newWidthOnResized, newHeightOnResized));
@@ -37,7 +38,8 @@ namespace T3DShellExtension
           // its right side unfilled.
           var remainingHeight = newSize - newHeightOnResized;
           if (remainingHeight > 0)
-            gr.FillRectangle(new SolidBrush(Color.Black), 0, newHeightOnResized, newSize, remainingHeight);
+            using (var brush = new SolidBrush(Color.Black))
+              gr.FillRectangle(brush, 0, newHeightOnResized, newSize, remainingHeight);
         }
       }
       return bitmap;

@@ -47,8 +47,8 @@ namespace T3DShellExtension
     private void SendToPrinter()
     {
       // The dialog is modal, so the menu click blocks until it is closed.
-      var form = new FormSendtoPrinter {Files = SelectedItemPaths};
-      form.ShowDialog();
+      using (var form = new FormSendtoPrinter {Files = SelectedItemPaths})
+        form.ShowDialog();
     }
   }
 }

@@ -60,9 +60,8 @@ namespace App.Geometry
 
 		public override int GetVertexCount()
 		{
-			// Vertex count is derived from the vertex array's length and write position, then the
-			// counts of every buffer chained through NextBuffer are added.
-			int total = Vertices.Length - (VertexIndex + 1);
+			// The vertices added so far, then the counts of every buffer chained through NextBuffer.
+			int total = VertexCount;
 			if (NextBuffer != null) total += NextBuffer.GetVertexCount();
 			return total;
 		}

@@ -4,16 +4,21 @@ namespace App.Geometry
 	{
 		public EngineBase(bool audio = true)
 		{
-			if (audio) { Engine.Resources.AudioSystem.Initialize(); }
+			this.audio = audio;
+			if (audio) { System.Threading.Interlocked.Increment(ref audioEngines); Engine.Resources.AudioSystem.Initialize(); }
 		}
 		/// <summary>
-		/// Runs on the finalizer thread when the engine is collected, whether or not audio was
-		/// initialized.
+		/// Runs on the finalizer thread when the engine is collected. The shared audio system is
+		/// shut down once the last engine that initialized it is collected.
 		/// </summary>
 		~EngineBase()
 		{
-			Engine.Resources.AudioSystem.Shutdown();
+			if (audio && System.Threading.Interlocked.Decrement(ref audioEngines) == 0)
+				Engine.Resources.AudioSystem.Shutdown();
 		}
+
+		private bool audio;
+		private static int audioEngines = 0;
 
 		private Engine.Resources.LoaderThreadBase currentDynamicLoadThread = null;
 		public Engine.Resources.LoaderThreadBase CurrentDynamicLoadThread
@@ -39,6 +44,9 @@ namespace App.Geometry
 
 		public void StartWindowThread(Animation.Panel panel, int width = 640, int height = 480)
 		{
+			// The window is created from the panel, so the panel takes the requested size.
+			panel.Width = width;
+			panel.Height = height;
 			// New threads are foreground by default, so this one keeps the process alive until its
 			// window closes.
 			System.Threading.Thread backgroundThread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(RunWindowThread));

@@ -63,8 +63,8 @@ namespace App.Geometry
 			double lowSnap = MathHelpers.SnapToStep(value - lowOffset, step, soft, (double[]) null);
 			double highSnap = MathHelpers.SnapToStep(value + highOffset, step, soft, (double[]) null);
 			double halfStep = step / 2.0;
-			double lowDistance = Math.Abs(lowOffset - lowSnap);
-			double highDistance = Math.Abs(highOffset - highSnap);
+			double lowDistance = Math.Abs(value - lowOffset - lowSnap);
+			double highDistance = Math.Abs(value + highOffset - highSnap);
 			double gridSnap = 0;
 			double gridDistance = 0;
 			if (highDistance < lowDistance) {
@@ -75,7 +75,9 @@ namespace App.Geometry
 				gridSnap = lowSnap + lowOffset;
 				gridDistance = lowDistance;
 			}
-			// Candidates must be non-null, or the loop throws.
+			// The grid snap stands unless a candidate within half a step is nearer. Candidates must
+			// be non-null, or the loop throws.
+			result = gridSnap;
 			foreach (double candidate in candidates) {
 				double distance = Math.Abs(candidate - value);
 				if (distance < halfStep) {
@@ -86,14 +88,13 @@ namespace App.Geometry
 						result = candidate;
 					}
 				}
-				else result = gridSnap;
 			}
 			return result;
 		}
 		public static float SnapToStep(float value , float step, bool soft)
 		{
 			float whole = (float) Math.Floor((double) (value / step));
-			float fraction = value - whole;
+			float fraction = value / step - whole;
 			if (fraction < 0.25F) return whole * step;
 			if (fraction > 0.75F) return (whole + 1.0F) * step;
 			if (soft) return value;

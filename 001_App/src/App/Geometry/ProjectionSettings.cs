@@ -13,8 +13,8 @@ namespace App.Geometry
 		/// </summary>
 		public ProjectionSettings()
 		{
-			this.baseMatrix = SharedResources.Scene.GetProjectionMatrix();
-			this.projection = SharedResources.Scene.GetModelViewMatrix();
+			this.baseMatrix = SharedResources.Scene.GetModelViewMatrix();
+			this.projection = SharedResources.Scene.GetProjectionMatrix();
 			this.Viewport = SharedResources.Primitives.GetViewport();
 		}
 

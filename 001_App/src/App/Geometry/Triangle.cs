@@ -67,7 +67,7 @@ namespace App.Geometry
 		}
 
 		/// <summary>
-		/// Points and normals come from the arguments, one per vertex.
+		/// Points, normals and texture coordinates come from the arguments, one per vertex.
 		/// </summary>
 		public Triangle(Vector3 p1, Vector3 p2, Vector3 p3, Vector3 n1, Vector3 n2, Vector3 n3, TexCoord t1, TexCoord t2, TexCoord t3)
 		{
@@ -77,9 +77,9 @@ namespace App.Geometry
 			this.FirstVertex.Normal = new Vector3(n1);
 			this.SecondVertex.Normal = new Vector3(n2);
 			this.ThirdVertex.Normal = new Vector3(n3);
-			this.FirstVertex.Texture = new TexCoord();
-			this.SecondVertex.Texture = new TexCoord();
-			this.ThirdVertex.Texture = new TexCoord();
+			this.FirstVertex.Texture = new TexCoord(t1.U, t1.V);
+			this.SecondVertex.Texture = new TexCoord(t2.U, t2.V);
+			this.ThirdVertex.Texture = new TexCoord(t3.U, t3.V);
 			this.Material = DefaultColors.Black;
 		}
 

@@ -41,6 +41,8 @@ namespace App.Graphics
             if (framebufferErrorCode != OpenTK.Graphics.OpenGL.FramebufferErrorCode.FramebufferComplete)
             {
                 Console.WriteLine("Could not create framebuffer: " + framebufferErrorCode.ToString());
+                OpenTK.Graphics.OpenGL.GL.BindFramebuffer(OpenTK.Graphics.OpenGL.FramebufferTarget.Framebuffer, 0);
+                OpenTK.Graphics.OpenGL.GL.DeleteFramebuffers(1, ref framebuffer);
                 return null;
             }
             int maxSamples = OpenTK.Graphics.OpenGL.GL.GetInteger(OpenTK.Graphics.OpenGL.GetPName.MaxSamples);
@@ -81,6 +83,11 @@ namespace App.Graphics
                 if (framebufferErrorCode != OpenTK.Graphics.OpenGL.FramebufferErrorCode.FramebufferComplete)
                 {
                     Console.WriteLine("Could not create multisample framebuffer: " + framebufferErrorCode.ToString());
+                    OpenTK.Graphics.OpenGL.GL.BindFramebuffer(OpenTK.Graphics.OpenGL.FramebufferTarget.Framebuffer, 0);
+                    OpenTK.Graphics.OpenGL.GL.DeleteFramebuffers(1, ref framebuffer);
+                    OpenTK.Graphics.OpenGL.GL.DeleteFramebuffers(1, ref multisampleFramebuffer);
+                    if (depthRenderbuffer != -1) OpenTK.Graphics.OpenGL.GL.DeleteRenderbuffers(1, ref depthRenderbuffer);
+                    if (colorRenderbuffer != -1) OpenTK.Graphics.OpenGL.GL.DeleteRenderbuffers(1, ref colorRenderbuffer);
                     return null;
                 }
             }

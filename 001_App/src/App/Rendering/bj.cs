@@ -64,7 +64,7 @@ namespace App.Rendering
                 {
                     // The first "major.minor" in the string becomes the version, so "2.1.0 Build"
                     // gives 2.1. An empty string or no match gives 2.0.
-                    string version = GetVendor();
+                    string version = GetVersion();
                     if (version == "")
                     {
                         glVersion = 2f;
@@ -103,12 +103,13 @@ namespace App.Rendering
                         SecondaryWindow = new BufferAccessor(CreateArrayGeometry);
                     }
                     StartRendering();
+                    initialized = true;
                 }
-                catch
+                catch (System.Exception ex)
                 {
+                    System.Console.WriteLine("Could not initialize the engine: " + ex.Message);
                     glVersion = 2f;
                 }
-                initialized = true;
             }
         }
 

@@ -54,8 +54,9 @@ namespace Compression.Buffering
 			stream = null;
 		}
 
-		public bool TryReadByte(byte value)
+		public bool TryReadByte(out byte value)
 		{
+			value = 0;
 			if (pos >= limit)
 				if (!FillBuffer())
 					return false;

@@ -31,8 +31,8 @@ namespace Engine.Gl
 		private bool initialized = false;
 
 		/// <summary>
-		/// Setup runs at most once. An exception during setup is discarded, and the engine still
-		/// counts as initialized.
+		/// Setup runs until it succeeds once. An exception during setup is logged, and the engine
+		/// does not count as initialized.
 		/// </summary>
 		public override void Initialize()
 		{
@@ -43,12 +43,13 @@ namespace Engine.Gl
 					PrimaryWindow = new App.Geometry.BufferAccessor(this.SharedContext);
 					SecondaryWindow = new App.Geometry.BufferAccessor(this.SharedContext);
 					this.StartRendering();
+					initialized = true;
 				}
-				catch
+				catch (System.Exception ex)
 				{
+					System.Console.WriteLine("Could not initialize the engine: " + ex.Message);
 				}
 			}
-			initialized = true;
 		}
 
 		public override App.Geometry.IWindow CreateWindow(Animation.Panel panel)
@@ -60,7 +61,9 @@ namespace Engine.Gl
 
 		public override App.Geometry.IWindow CreateWindow(int width, int height, int samples, bool fullscreen = false)
 		{
-			return new bj.PlatformWindow(width, height, samples, (OpenTK.Graphics.GraphicsMode)null);
+			bj.PlatformWindow window = new bj.PlatformWindow(width, height, samples, (OpenTK.Graphics.GraphicsMode)null);
+			if (fullscreen) window.WindowState = OpenTK.WindowState.Fullscreen;
+			return window;
 		}
 
 		public override App.Geometry.LightBase CreateLight(App.Geometry.Color42 ambient, App.Geometry.Color42 diffuse, App.Geometry.Color42 specular, PELRIVIK.Core.Coordinates coordinates, App.Geometry.LightAttenuation attenuation = null, float spotFieldOfView = 45f, float spotExponent = 0f)

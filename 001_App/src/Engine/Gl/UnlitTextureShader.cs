@@ -41,7 +41,7 @@ namespace Engine.Gl
             fragmentShaderString.AppendLine("out vec4 out_frag_color;");
             fragmentShaderString.AppendLine("void main()");
             fragmentShaderString.AppendLine("{");
-            fragmentShaderString.AppendLine(" vec4 color;");
+            fragmentShaderString.AppendLine(" vec4 color = vec4(1.0);");
 
             // Texture mapping
             fragmentShaderString.AppendLine(ExpandTemplate("vec4 tex{0} = texture2D(texture{0}, texCoord{0});", TexMapIndices(t)));

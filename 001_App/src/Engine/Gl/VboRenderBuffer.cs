@@ -84,8 +84,8 @@ namespace Engine.Gl
 			}
 			if (this.IndexCounter > 0)
 			{
-				GL.BindBuffer(BufferTarget.ArrayBuffer, indexBufferId);
-				GL.BufferData(BufferTarget.ArrayBuffer, (IntPtr)(Indices.Length * 4), Indices, usage);
+				GL.BindBuffer(BufferTarget.ElementArrayBuffer, indexBufferId);
+				GL.BufferData(BufferTarget.ElementArrayBuffer, (IntPtr)(Indices.Length * 4), Indices, usage);
 			}
 		}
 
@@ -112,6 +112,7 @@ namespace Engine.Gl
 			if (this.normalBufferId >= 0) GL.DeleteBuffers(1, ref this.normalBufferId); this.normalBufferId = -1;
 			if (this.texCoordBufferId >= 0) GL.DeleteBuffers(1, ref this.texCoordBufferId); this.texCoordBufferId = -1;
 			if (this.colorBufferId >= 0) GL.DeleteBuffers(1, ref this.colorBufferId); this.colorBufferId = -1;
+			if (this.indexBufferId >= 0) GL.DeleteBuffers(1, ref this.indexBufferId); this.indexBufferId = -1;
 			base.ReleaseBuffers();
 		}
 

@@ -106,6 +106,7 @@ namespace Engine.Resources
 			this.presentationTimestamp = pts;
 			this.decodeTimestamp = dts;
 			this.timeIndex = TimeIndex;
+			this.timeBaseValue = timebase;
 			this.deleter = DeleteBuffer;
 			this.tag = Tag;
 		}

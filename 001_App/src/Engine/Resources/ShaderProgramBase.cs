@@ -77,8 +77,11 @@ namespace Engine.Resources
             }
 
             // Parameters are applied only when the program changes, so a second material on the
-            // same program keeps the first one's parameters.
-            if (CurrentProgram != program)
+            // same program keeps the first one's parameters. A program that did not compile leaves
+            // the fixed-function pipeline in use.
+            if (program == null)
+                Deactivate();
+            else if (CurrentProgram != program)
             {
                 CurrentProgram = program;
                 program.ApplyParameters(t);
@@ -93,6 +96,7 @@ namespace Engine.Resources
             if (CurrentProgram == null)
                 return;
             CurrentProgram.Activate();
+            CurrentProgram = null;
         }
 
         protected virtual ShaderProgram CreateProgram(int lightIndex, MaterialBase t)

@@ -337,6 +337,7 @@ namespace Engine.Resources
 						sources.Add(source);
 						count++;
 					}
+					else source.Dispose();
 				}
 				else
 				{
@@ -421,9 +422,9 @@ namespace Engine.Resources
 		{
 			DateTime start = DateTime.Now;
 			if (pendingImages.Count == 0 || pendingImages[0] == null)
-				return (DateTime.Now - start).Milliseconds / 1000.0;
+				return (DateTime.Now - start).TotalMilliseconds / 1000.0;
 			UploadImage(pendingImages[0]);
-			return (DateTime.Now - start).Milliseconds / 1000.0;
+			return (DateTime.Now - start).TotalMilliseconds / 1000.0;
 		}
 
 		private void UploadImage(ImagePacket image)

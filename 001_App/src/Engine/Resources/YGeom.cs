@@ -225,19 +225,18 @@ namespace Engine.Resources
                     if (c == 1024L)
                     {
                         ReadGeometryBlock(b);
+                        topologyVerified = blockReceived;
                     }
 
                     b.Close();
                     a.Close();
                 }
-
-                topologyVerified = true;
             }
         }
 
         /// <summary>
         /// Reads from the caller's reader and leaves it positioned after the end tag.
-        /// topologyVerified is set only when the header matches.
+        /// topologyVerified is set only when the header matches and the end tag is read.
         /// </summary>
         public void ReadStream(System.IO.BinaryReader a)
         {
@@ -246,7 +245,7 @@ namespace Engine.Resources
             if (b == 1024L)
             {
                 ReadGeometryBlock(a);
-                topologyVerified = true;
+                topologyVerified = blockReceived;
             }
         }
 

@@ -246,7 +246,7 @@ namespace Effects
 			this.sizeChange = SizeChange;
 			this.speedChange = SpeedChange;
 			this.color = new Color42(ParticleColor);
-			this.frame = Frame;
+			this.Frame = Frame;
 			this.frameStep = FrameStep;
 			halfSize = Size / 2;
 		}

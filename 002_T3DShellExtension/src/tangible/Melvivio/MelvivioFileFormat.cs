@@ -100,8 +100,10 @@ namespace tangible.Melvivio
       stream.Write(Encoding.ASCII.GetBytes(FILE_HEADER), 0, FILE_HEADER.Length);
 #endif
       stream.Write(version, 0, version.Length);
-      stream.Write(BitConverter.GetBytes((uint)PreviewPng.Length), 0, 4);
-      stream.Write(PreviewPng, 0, PreviewPng.Length);
+      // A file of an older version has no preview, which is written as an empty one.
+      var preview = PreviewPng ?? new byte[0];
+      stream.Write(BitConverter.GetBytes((uint)preview.Length), 0, 4);
+      stream.Write(preview, 0, preview.Length);
 
       using (var str = new MemoryStream())
       {
@@ -117,6 +119,9 @@ namespace tangible.Melvivio
         stream.Write(GifApplicationExtension, 0, GifApplicationExtension.Length);
       }
 
+      // Frames start after the GIF header, so those already taken by HasNextImage are written too.
+      if (IsInitializedFromStream && AnimatedGif.CanSeek)
+        AnimatedGif.Position = GifStartPosition + GifHeader.Length + GifApplicationExtension.Length;
       AnimatedGif.CopyTo(stream);
     }
 

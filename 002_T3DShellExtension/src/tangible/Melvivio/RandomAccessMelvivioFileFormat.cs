@@ -22,9 +22,8 @@ namespace tangible.Melvivio
      do
        ImageIndex.Add(AnimatedGif.Position);
      while (HasNextImage());
-     ImageIndex.RemoveAt(ImageIndex.Count - 1); // remove the last index pointing to trailer
-
-     AnimatedGif.Position = ImageIndex[0]; // and start at first image
+     AnimatedGif.Position = ImageIndex[0]; // start at first image, or at the trailer if there is none
+     ImageIndex.RemoveAt(ImageIndex.Count - 1); // and remove the last index pointing to trailer
     }
 
     public int FrameCount

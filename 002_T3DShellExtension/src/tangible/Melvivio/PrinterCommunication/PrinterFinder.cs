@@ -102,6 +102,7 @@ namespace tangible.Melvivio.PrinterCommunication
           upCount++;
         }
       }
+      ((Ping)sender).Dispose();
       // Must run for every ping, answered or not, or Wait in Run never returns.
       countdown.Signal();
     }
