@@ -368,7 +368,7 @@ namespace App.Geometry
 			}
 			// tMax is copied from one of the t values, so exact equality is reliable. Ties prefer
 			// X, then Y. The other two coordinates at tMax must lie within the box, otherwise the
-			// result is None.
+			// result is None; if they do, the result is that axis's face on the origin's side.
 			if (tMax == tX)
 			{
 				double coordA = ray.Vector1.Y + direction.Y * tMax;
@@ -381,6 +381,7 @@ namespace App.Geometry
 				{
 					return BoundingBox.BoxFace.None;
 				}
+				face = ray.Vector1.X < this.BottomLeft.X ? BoundingBox.BoxFace.Left : BoundingBox.BoxFace.Right;
 			}
 			else if (tMax == tY)
 			{
@@ -394,6 +395,7 @@ namespace App.Geometry
 				{
 					return BoundingBox.BoxFace.None;
 				}
+				face = ray.Vector1.Y < this.BottomLeft.Y ? BoundingBox.BoxFace.Bottom : BoundingBox.BoxFace.Top;
 			}
 			else
 			{
@@ -407,8 +409,9 @@ namespace App.Geometry
 				{
 					return BoundingBox.BoxFace.None;
 				}
+				face = ray.Vector1.Z < this.BottomLeft.Z ? BoundingBox.BoxFace.Back : BoundingBox.BoxFace.Front;
 			}
-			return BoundingBox.BoxFace.Inside;
+			return face;
 		}
 	}
 }
